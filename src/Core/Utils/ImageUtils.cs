@@ -1,0 +1,12 @@
+using System;
+
+namespace Core.Utils
+{
+    public static class ImageUtils
+    {
+        public static String GetUrl(String path, String name)
+        {
+            return String.Format("{0}/{1}/{2}", "http://content.example/", path, name);
+        }
+    }
+}

@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using Android.App;
+using Android.Content;
+using Android.Graphics;
+using Android.OS;
+using Android.Widget;
+using Android.Views;
+
+using Core;
+using Core.Exceptions;
+using Core.Helper;
+using Core.Lang.Screens;
+using Core.Net;
+
+using Core.ViewModels;
+using Core.Services;
+using Square.Picasso;
+using System.Net.Http;
+using Ralrarex.Droid.Extensions;
+namespace Droid
+{
+	[Activity(Label = "EventDetailsActivity", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
+	public class EventDetailsActivity : BaseActivity
+	{
+		#region Constantes
+
+		public static string STORAGEKEY = "EventDetailsActivity";
+		public const int ROUND_CORNERS_LOGO = 10;
+		#endregion
+		#region Variables
+		EventModel item;
+		static Dictionary<string, Tuple<int, int>> ImgsSize = new Dictionary<string, Tuple<int, int>>();
+		#endregion
+
+		#region Events
+		void GoToLink(string link)
+		{
+			if (!(link.StartsWith("http://") || link.StartsWith("https://")))
+			{
+				link = "http://" + link;
+			}
+
+			var uri    = Android.Net.Uri.Parse(link);
+			var intent = new Intent(Intent.ActionView, uri);
+			this.StartActivity(intent);
+		}
+
+		void GoDetailScreen(SurveyModel survey)
+		{
+			// A missing survey shows an error toast instead of opening an empty survey screen.
+			if (survey == null)
+			{
+				Toast.MakeText(this, Core.Lang.Screens.TGeneral.Error, ToastLength.Short).Show();
+				return;
+			}
+
+			StorageHelper.Add("SurveyActivity", survey);
+			StartActivity(typeof(SurveyActivity));
+		}
+
+		void OnSubscribeCallback(bool result, NetError error)
+		{
+			LoadingView.HideLoadingView(this);
+			if (this.HasNetError(error))
+			return;
+
+			if (!result)
+			{
+			   Toast.MakeText(this, Core.Lang.Screens.TGeneral.Error, ToastLength.Short).Show();
+               return;
+			}
+			Toast.MakeText(this, TEventDetails.SubscribeMessage, ToastLength.Short).Show();
+
+		}
+
+		#endregion
+
+		#region OnClicks
+
+		void SubscribeOnClick (object sender, System.EventArgs e)
+		{
+			GoToLink (item.SubscribeUrl);
+		}
+
+		void LinkOnClick ()
+		{
+			GoToLink(item.UrlLink);
+		}
+
+		void SpeakersOnClick ()
+		{
+			Intent it = new Intent(this, typeof(EventSpeakersActivity));
+			it.PutExtra ("idEvent", item.Id);
+			StartActivity (it);
+		}
+
+		void NoteOnClick ()
+		{
+			AlertDialog.NewInstance(this, item.Note, TGeneral.Close, null, null, null, null, false).Show();
+		}
+
+		void GoToSurvey()
+		{
+			GoDetailScreen(item.EventSurvey);
+		}
+
+		void ChatOnTouch()
+		{
+			// -1 is sent with the event id; the answer decides between opening an existing chat
+			// and starting a new one.
+			MainApp.Instance.ChatService.GetChats(item.Id,-1, OnCallBack);
+		}
+
+		void AddressOnClick()
+		{
+			// Street, city and region are joined into one map query.
+			string url = "http://maps.google.co.in/maps?q=" + item.Street + ", " + item.City + ", " + item.Region;
+			var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
+			this.StartActivity(intent);
+		}
+
+		void GoToChat(ChatModel chat)
+		{
+			StorageHelper.Add("chat_details_activity_model", chat);
+			Intent intent = new Intent(this, typeof(ChatDetailsActivity));
+			intent.SetFlags(ActivityFlags.ReorderToFront);
+			StartActivity(intent);
+		}
+
+		void OnCallBack(ChatModel result, NetError error)
+		{
+			LoadingView.HideLoadingView(this);
+			if (this.HasNetError(error))
+			return;
+
+			// A RequestId of -1 means no chat yet for this event, so the user picks a category
+			// first.
+			if (result.RequestId != -1)
+			{
+				GoToChat(result);
+				return;
+			}
+
+			ShowDialogSubject(result);
+		}
+
+		void ShowDialogSubject(ChatModel result)
+		{
+			var alertDialog          = new Dialog(this);
+			View view = LayoutInflater.Inflate(Resource.Layout.DropDown, null);
+
+			TextView            txtTitle    = view.FindViewById<TextView>(Resource.Id.txtTitle);
+			ListView            ui          = view.FindViewById<ListView>(Resource.Id.listView);
+			Button              butLeft     = view.FindViewById<Button>(Resource.Id.butLeft);
+			Button              butRight    = view.FindViewById<Button>(Resource.Id.butRigth);
+
+			txtTitle.Text = Core.Lang.Screens.TChat.PickCategory;
+
+			int HEIGHT_ROWS = 6;
+			var categories = ChatManager.RequestCategorys.Select(e => e.Description).ToList();
+			var cAdapter = new DropDownAdapter(categories);
+
+			ui.Adapter = cAdapter;
+
+			int heightRows          = (int)this.Resources.GetDimension(Resource.Dimension.dropdown_canre_height);
+			// The list grows with the categories up to six rows, then scrolls; each row is one
+			// dimension plus 1 px.
+			ui.LayoutParameters.Height = (heightRows + 1) * (categories.Count < HEIGHT_ROWS ? categories.Count : HEIGHT_ROWS);
+
+			int selected = -1;
+			butLeft.Enabled = false;
+			// OK stays disabled until a category is chosen.
+			cAdapter.OnClick += (str) =>
+			{
+				selected = str;
+				butLeft.Enabled = true;
+			};
+
+			butLeft.OnTouch(() =>
+			{
+				if (selected == -1)
+				return;
+
+				var categId = cAdapter.GetItemAt(selected);
+
+				if (string.IsNullOrEmpty(categId))
+				{
+					
+					Toast.MakeText(this, Core.Lang.Screens.TGeneral.Error, ToastLength.Long).Show();
+					return;
+
+				}
+
+				alertDialog.Dismiss();
+				// Maps the chosen description back to its category id; descriptions need to be
+				// unique for this lookup.
+				result.CategoryId = ChatManager.RequestCategorys.SingleOrDefault(e => e.Description == categId).Id.ToString();
+				result.ContentId = item.Id;
+				GoToChat(result);
+			});
+
+			butRight.OnTouch(() => 
+			{
+				alertDialog.Dismiss();
+			});
+
+			alertDialog.SetContentView(view);
+			alertDialog.Window.SetBackgroundDrawableResource(Android.Resource.Color.Transparent);
+			// Cancel is only through the buttons, so the dialog cannot be dismissed by tapping
+			// outside or back.
+			alertDialog.SetCanceledOnTouchOutside(false);
+			alertDialog.SetCancelable(false);
+			alertDialog.Window.SetTitleColor(Android.Graphics.Color.Transparent);
+
+			// Hides the platform title divider when the theme has one; some themes do not.
+			int dividerId = this.Resources.GetIdentifier("android:id/titleDivider", null, null);
+			View divider = alertDialog.FindViewById(dividerId);
+
+			if(divider != null)
+				divider.Visibility = ViewStates.Gone;
+
+			// Set the width and Height
+			Window window = alertDialog.Window;
+			window.SetLayout(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
+			alertDialog.Show();
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,11 @@
+namespace TalraFen.Api.Helper
+{
+    /// <summary>
+    /// HTTP verb for Proxy.
+    /// </summary>
+    public enum RequestType
+    {
+        Post,
+        Get,
+    }
+}

@@ -1,0 +1,11 @@
+namespace TalraFen.Api.Models
+{
+    /// <summary>
+    /// Gender of a user.
+    /// </summary>
+    public enum Gender
+    {
+        Male,
+        Female
+    }
+}

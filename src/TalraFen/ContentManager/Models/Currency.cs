@@ -1,0 +1,11 @@
+namespace TalraFen.ContentManager.Models
+{
+    /// <summary>
+    /// Currency of an order.
+    /// </summary>
+    public enum Currency
+    {
+        Euro,
+        Dolar
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Collections.Generic;
+using System.IO;
+using TalraFen.Api;
+using TalraFen.Api.Models;
+using TalraFen.Api.WebService;
+using TalraFen.ContentManager.Helper;
+using TalraFen.ContentManager.Manager;
+
+namespace TalraFen.ContentManager
+{
+    /// <summary>
+    /// Keeps notifications in memory and loads them from one JSON file when constructed.
+    /// </summary>
+    public class NotificationManager
+    {
+        /// <summary>
+        /// Instance field, not static: each object makes its own Lazy, and the constructor is
+        /// private, so Instance is only reachable from inside this class.
+        /// </summary>
+        private Lazy<NotificationManager> _instance = new Lazy<NotificationManager>(() => new NotificationManager());
+        readonly IList<NotificationModel> _notifications = new List<NotificationModel>();
+        NotificationService _service = new NotificationService(Manager.ContentManager.apiConfig.BaseUrl);
+
+        /// <summary>
+        /// Joined with no separator, so the file lands beside the Personal folder, named with
+        /// notification.json appended to its last segment.
+        /// </summary>
+        static string JsonPath = Utils.ApplicationDocumentsPath + "notification.json";
+
+        NotificationManager() 
+        {
+            if (File.Exists(JsonPath))
+            {
+                var contents = File.ReadAllText(JsonPath);
+                // Unparseable content leaves the list empty rather than throwing.
+                var notifications = contents.TryParseJson<IList<NotificationModel>>();
+                if (notifications is not null)
+                {
+                    _notifications = notifications;
+                }
+            }
+        }
+
+        public NotificationManager Instance { get { return _instance.Value; } }
+
+        public NotificationModel[] AllNotifications => _notifications.ToArray();
+        public NotificationModel[] UnReadNotifications => _notifications.Where(e => !e.Read).ToArray();
+        public NotificationModel[] UnAckNotifications => _notifications.Where(e => !e.Ack).ToArray();
+
+        public void Add(NotificationModel item)
+        {
+            // Contains uses NotificationModel's equality, which is reference equality unless the
+            // model overrides it.
+            if (!_notifications.Contains(item))
+            {
+                _notifications.Add(item);
+            }
+        }
+
+        public void Remove(NotificationModel item)
+        {
+            _notifications.Remove(item);
+        }
+
+        public void Ack(NotificationModel item)
+        {
+            // Ack is set only from the callback; on error it stays unchanged. Nothing here saves
+            // it afterwards.
+            _service.AckNotification(item, (bool result, ServiceError error) =>
+            {
+                if (error != null)
+                {
+                    return;
+                }
+                item.Ack = result;
+            });
+        }
+
+        public void Read(NotificationModel item)
+        {
+            item.Read = true;
+        }
+
+        public void Save()
+        {
+            // With an empty list nothing is written, so removing every notification leaves the old
+            // file in place.
+            if (_notifications.Count == 0) return;
+
+            // Save on background thread
+            ThreadPool.QueueUserWorkItem((_) =>
+            {
+                var json = _notifications.ToJSON();
+                File.WriteAllText(JsonPath, json);
+            });
+        }
+
+        public void Sync()
+        {
+
+        }
+    }
+}
