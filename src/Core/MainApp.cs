@@ -33,7 +33,7 @@ namespace Core
             {
                 if (_contentManager == null)
                 {
-                    _contentManager = new TalraFen.ContentManager.Manager.ContentManager(new ClientConfig("http://api.example/", 99.ToString(), "application/json", 30, 1000, 10, 180, 180L, 20));
+                    _contentManager = new TalraFen.ContentManager.Manager.ContentManager(new ClientConfig(Net.NetworkConfig.Default.ApiUrl, 99.ToString(), "application/json", 30, 1000, 10, 180, 180L, 20));
                 }
 
                 return _contentManager;
@@ -45,7 +45,7 @@ namespace Core
             UserService = new UserService();
             EventAndSpeakersService = new EventSpeakersService();
 
-            global::ContentManager.ContentValues.SelectedLanguage = LanguageManager.Default.Locale.ShortName.ToLower();
+            ContentManager.ContentValues.SelectedLanguage = LanguageManager.Default.Locale.ShortName.ToLower();
             ContentService = new ContentService();
             NewsService = new NewsService();
             ChatService = new ChatService();

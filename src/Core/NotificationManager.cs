@@ -48,7 +48,7 @@ namespace Core
 		/// </summary>
 		private static readonly Lazy<NotificationManager> LazyInstance = new Lazy<NotificationManager>(() => new NotificationManager());
 
-		private readonly NotificationService Service = new NotificationService("http://api.example/");
+		private readonly NotificationService Service = new NotificationService(Net.NetworkConfig.Default.ApiUrl);
 
 		private bool _isDisposed;
 

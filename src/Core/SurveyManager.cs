@@ -26,7 +26,7 @@ namespace Core
         private DateTime _startSurveyDate;
         private bool? _isClose;
         private int _questionsLeft;
-        private SurveyService _surveyService = new SurveyService("https://backend.example/");
+        private SurveyService _surveyService = new SurveyService(Net.NetworkConfig.Default.BackendUrl);
         private BackendModels.SurveyAnswer[] surveyAnswers;
 
         public bool IsActive {get;private set;}  = true;

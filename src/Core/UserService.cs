@@ -22,7 +22,7 @@ namespace Core
 
         private static readonly string UserPath = Constants.RootPath + "/user.bin";
 
-        private CustomUserService _customUser = new CustomUserService(99, "https://backend.example/");
+        private CustomUserService _customUser = new CustomUserService(99, Net.NetworkConfig.Default.BackendUrl);
 
         private IList<Action> _actionAfterLogin = new List<Action>();
 
@@ -191,7 +191,7 @@ namespace Core
                 err = GetError(error);
             });
         }
-        private NetError GetError(ServiceError err)
+        private NetError GetError(TalraFen.Api.WebService.ServiceError err)
         {
             return ConvertHelper.ServiceErrorConvert(err);
         }

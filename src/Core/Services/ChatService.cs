@@ -16,6 +16,8 @@ using Request = Core.BackendModels.Request;
 
 namespace Core.Services
 {
+    using Utils = Core.Helper.Utils;
+
     public class ChatService : BaseService, IChatService, ICache
     {
         private const int ALL_CONTENT = -99;

@@ -55,7 +55,7 @@ namespace Core.Services
         /// </summary>
         public void GetContent(Action<float> progressUpdate, ServiceCallback<bool> callBack)
         {
-            var content = new TalraFen.Api.WebService.ContentService("http://content.example/", 99, AppConfig.UserId);
+            var content = new TalraFen.Api.WebService.ContentService(Net.NetworkConfig.Default.ContentUrl, 99, AppConfig.UserId);
 
             content.GetContent((result, error) =>
             {

@@ -17,7 +17,7 @@ namespace Core.Services
 	/// </summary>
 	public class EventSpeakersService : BaseService, IEventAndSpeakersService, ICache
 	{
-		private readonly SurveyService _surveyService = new SurveyService("http://content.example/");
+		private readonly SurveyService _surveyService = new SurveyService(Net.NetworkConfig.Default.ContentUrl);
 
 		public EventSpeakersService()
 		{
@@ -61,7 +61,7 @@ namespace Core.Services
 		public void SubscribeEvent(int EventId, ServiceCallback<bool> callback)
 		{
 			// A new web service client is built per call, bound to the current AppConfig.UserId.
-			var eventService = new EventService("http://content.example/", AppConfig.UserId);
+			var eventService = new EventService(Net.NetworkConfig.Default.ContentUrl, AppConfig.UserId);
 			eventService.Subscribe(EventId, ConvertHelper.SubscribeConvert(MainApp.Instance.UserService.CurrentUser),
 				(result, error) =>
 				{
@@ -373,7 +373,7 @@ namespace Core.Services
 
 		public void GetSurveyAnswers(int surveyId, ServiceCallback<SurveyAnswer[]> callback)
 		{
-			var service = new EventService("http://content.example/", AppConfig.UserId);
+			var service = new EventService(Net.NetworkConfig.Default.ContentUrl, AppConfig.UserId);
 
 			service.GeAnswers(surveyId, (jsonString, error) =>
 			{
@@ -422,7 +422,7 @@ namespace Core.Services
 		/// </summary>
 		public void IsSurveyClose(int surveyId, ServiceCallback<bool> callback)
 		{
-			var service = new EventService("http://content.example/", AppConfig.UserId);
+			var service = new EventService(Net.NetworkConfig.Default.ContentUrl, AppConfig.UserId);
 
 			service.GeAnswers(surveyId, (jsonString, error) =>
 			{

@@ -6,7 +6,7 @@ namespace Core.Utils
     {
         public static String GetUrl(String path, String name)
         {
-            return String.Format("{0}/{1}/{2}", "http://content.example/", path, name);
+            return String.Format("{0}/{1}/{2}", Net.NetworkConfig.Default.ContentUrl, path, name);
         }
     }
 }

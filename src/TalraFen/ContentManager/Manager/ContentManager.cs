@@ -3005,7 +3005,7 @@ namespace TalraFen.ContentManager.Manager
                                                                                 CultureInfo.InvariantCulture);
                         adr.DateAdded.TimezoneType = token["date"]["timezone_type"].Value<int>();
                         adr.DateAdded.Timezone = token["date"]["timezone"].Value<string>();
-                        adr.Sender = token["sender"].Value<string>().Equals("app") ? Request.SenderType.App : Request.SenderType.Web;
+                        adr.Sender = token["sender"].Value<string>().Equals("app") ? Request.SenderType.User : Request.SenderType.Web;
                         adr.Total = token["total"].Value<int>();
                             
                         JToken images = token["images"];

@@ -1,0 +1,8 @@
+// Stand-in for Android.Telephony.TelephonyManager: this machine has no phone, so no device id.
+namespace Android.Telephony
+{
+    public class TelephonyManager
+    {
+        public string DeviceId => string.Empty;
+    }
+}
