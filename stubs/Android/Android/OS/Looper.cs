@@ -20,6 +20,10 @@ namespace Android.OS
 
         internal void Post(Action action) => _queue.Add(action);
 
+        /// <summary>Host side: makes the calling thread the one that runs the queue (a host or test that starts the app
+        /// again on another thread).</summary>
+        public void Prepare() => Thread = System.Threading.Thread.CurrentThread;
+
         /// <summary>Host side: runs the next queued action, waiting for one up to <paramref name="wait"/>.</summary>
         public bool RunOne(TimeSpan wait)
         {

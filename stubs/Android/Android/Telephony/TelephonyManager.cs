@@ -1,7 +1,7 @@
 // Stand-in for Android.Telephony.TelephonyManager: this machine has no phone, so no device id.
 namespace Android.Telephony
 {
-    public class TelephonyManager
+    public class TelephonyManager : Java.Lang.Object
     {
         public string DeviceId => string.Empty;
     }

@@ -22,3 +22,13 @@ namespace Android.Content.PM
         public string VersionName { get; set; }
     }
 }
+
+namespace Android.Content.PM
+{
+    public enum ScreenOrientation
+    {
+        Unspecified = -1,
+        Landscape = 0,
+        Portrait = 1,
+    }
+}
