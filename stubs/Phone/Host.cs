@@ -33,6 +33,7 @@ namespace Phone
     public class Host
     {
         readonly List<string> _errors = new List<string>();
+        readonly int _busyBefore;
         int _errorsShown;
         int _urlsShown;
         bool _timedOut;
@@ -40,6 +41,8 @@ namespace Phone
         /// <param name="app">The app's assembly; by default the Droid assembly.</param>
         public Host(Assembly app = null)
         {
+            // Pool threads busy before the app runs belong to whoever hosts it (a test runner, or this thread).
+            _busyBefore = BusyThreads();
             App = app ?? Assembly.Load("Droid");
         }
 
@@ -237,9 +240,7 @@ namespace Phone
                     quietSince = null;
                     continue;
                 }
-                ThreadPool.GetMaxThreads(out var max, out _);
-                ThreadPool.GetAvailableThreads(out var available, out _);
-                if (max - available > 0) quietSince = null;
+                if (BusyThreads() > _busyBefore) quietSince = null;
                 else if (quietSince == null) quietSince = DateTime.UtcNow;
                 else if (DateTime.UtcNow - quietSince >= QuietTime)
                 {
@@ -250,6 +251,13 @@ namespace Phone
             }
             _timedOut = true;
             return false;
+        }
+
+        static int BusyThreads()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
         }
 
         bool RunOne(TimeSpan wait)

@@ -61,6 +61,25 @@ namespace App.Tests
             return answer;
         }
 
+        /// <summary>Starts the app on the Phone's host, at its launcher.</summary>
+        public static Phone.Host StartPhone()
+        {
+            var phone = new Phone.Host();
+            phone.Start();
+            return phone;
+        }
+
+        /// <summary>Starts the app and signs in as the sample user, to home.</summary>
+        public static Phone.Host StartAtHome()
+        {
+            var phone = StartPhone();
+            phone.Type("editEmail", "mario.rossi@example.com");
+            phone.Type("editPassword", "password1");
+            phone.Tap("btnLogin");
+            Assert.Contains("== HomeActivity ==", phone.Screen());
+            return phone;
+        }
+
         public static UserModel Mario => new UserModel { Email = "mario.rossi@example.com", Password = "password1" };
 
         public static void Login(UserModel user, bool remember = false)
