@@ -34,8 +34,27 @@ namespace Droid
         
     }
 
+    public static class StringExtension
+    {
+        /// <summary>
+        /// Makes each http(s) address in the text a link, for Formatted.
+        /// </summary>
+        public static string FormatUrl(string str)
+        {
+            return string.IsNullOrEmpty(str) ? str : System.Text.RegularExpressions.Regex.Replace(str, @"https?://[^\s<]+", "<a href=\"$0\">$0</a>");
+        }
+    }
+
     public static class ViewExtensions
     {
+        /// <summary>
+        /// Runs the action when the view is touched (clicked).
+        /// </summary>
+        public static void OnTouch(this View view, Action onTouch)
+        {
+            view.Click += (sender, e) => onTouch();
+        }
+
         /// <summary>
         /// The ratio is width over height: a 300 px wide view with ratio 1.5 gets a height of 200
         /// px.

@@ -24,6 +24,8 @@ namespace Core.Helper
             return true;
         }
 
+        public static bool Add<T>(string key, T value) => Add(key, (object)value);
+
         public static void AddOrUpdate(string key, object value)
         {
             Init();
