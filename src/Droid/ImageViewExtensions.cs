@@ -12,14 +12,14 @@ namespace Droid
 {
     public static class ImageViewExtensions
     {
-        public static void LoadWithPicasso(this ImageView imgView, Android.Net.Uri imgUri, int maxW = -1, int maxH = -1, bool circle = false)
+        public static void LoadWithPicasso(this ImageView imgView, Android.Net.Uri imgUri, int maxW = -1, int maxH = -1, bool circle = false, bool forceLoad = false)
         {
-            LoadWidthPicasso(new LoadWithPicassoArgs(imgView, imgUri){ MaxWidth = maxW, MaxHeight = maxH, Circle = circle });
+            LoadWidthPicasso(new LoadWithPicassoArgs(imgView, imgUri){ MaxWidth = maxW, MaxHeight = maxH, Circle = circle, ForceLoad = forceLoad });
         }
 
-        public static void LoadWithPicasso(this ImageView imgView, string imgFullPath, int maxW = -1, int maxH = -1, bool circle = false)
+        public static void LoadWithPicasso(this ImageView imgView, string imgFullPath, int maxW = -1, int maxH = -1, bool circle = false, bool forceLoad = false)
         {
-            LoadWidthPicasso(new LoadWithPicassoArgs(imgView, imgFullPath) { MaxWidth = maxW, MaxHeight = maxH, Circle = circle });
+            LoadWidthPicasso(new LoadWithPicassoArgs(imgView, imgFullPath) { MaxWidth = maxW, MaxHeight = maxH, Circle = circle, ForceLoad = forceLoad });
         }
 
         public static void LoadWithPicassoRounded(this ImageView imgView, Android.Net.Uri imgUri, int radius = 0, int margin = 0, Color color = new Color()) {
@@ -53,6 +53,10 @@ namespace Droid
                 rc.Error(args.ErrorResource);
             if (args.PlaceholderResource != -1)
                 rc.Placeholder(args.PlaceholderResource);
+            // A picture that changes under the same path (the profile photo) is read again, not
+            // taken from the memory cache.
+            if (args.ForceLoad)
+                rc.SkipMemoryCache();
             // Resizing runs only when a max width is given; a max height alone is ignored.
             if (args.MaxWidth > 0)
                 rc.Transform(new ResizeTransformation(args.MaxWidth, args.MaxHeight));
@@ -91,6 +95,7 @@ namespace Droid
             public Android.Net.Uri ImageUri { get; private set; }
             public string ImagePath { get; private set; }
             public bool Circle { get; set; }
+            public bool ForceLoad { get; set; }
             public bool Rounded { get; set; }
             public int RoundedRadius { get; set; }
             public int RoundedMargin { get; set; }

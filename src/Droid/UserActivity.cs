@@ -90,7 +90,7 @@ namespace Droid {
             editLastName.Text = user.LastName;
             editEmail.Text = user.Email;
             editNrRegistration.Text = user.OrderNumber;
-            editMembership.Text = user.ODCECMember;
+            editMembership.Text = user.TELBERELMember;
             switchNotification.Checked = user.ShowNotification;
 
             // Guests do not see the registration number, consent info or membership rows; Validate
@@ -187,7 +187,7 @@ namespace Droid {
                 // An empty field also overwrites the stored password with an empty string.
                 user.Password = editPassword.Text;
                 user.OrderNumber = editNrRegistration.Text;
-                user.ODCECMember = editMembership.Text;
+                user.TELBERELMember = editMembership.Text;
                 user.ShowNotification = switchNotification.Checked;
 
                 LoadingView.ShowLoadingView(this);

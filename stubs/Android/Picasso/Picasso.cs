@@ -70,6 +70,9 @@ namespace Square.Picasso
 
         public RequestCreator Config(Bitmap.Config config) => this;
 
+        /// <summary>Stand-in: there is no memory cache to skip.</summary>
+        public RequestCreator SkipMemoryCache() => this;
+
         public void Into(ImageView target)
         {
             if (!Looper.MainLooper.IsCurrentThread) throw new InvalidOperationException("Method call should happen from the main thread.");

@@ -29,6 +29,8 @@ namespace Android.Widget
 
         public bool IsShowing { get; private set; }
 
+        public event EventHandler DismissEvent;
+
         /// <summary>Stand-in only: the view the popup hangs from.</summary>
         internal View Anchor { get; private set; }
 
@@ -55,6 +57,7 @@ namespace Android.Widget
             IsShowing = false;
             ContentView.WindowShown = false;
             Device.Dismissed(this);
+            DismissEvent?.Invoke(this, EventArgs.Empty);
         }
     }
 
