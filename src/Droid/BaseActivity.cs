@@ -44,6 +44,8 @@ namespace Droid
 		static readonly Dictionary<MenuEnum, MenuEntry> Menu = new Dictionary<MenuEnum, MenuEntry>
 		{
 			{ MenuEnum.Home, new MenuEntry(Resource.Id.menuHome, typeof(HomeActivity), null, () => THome.Title) },
+			{ MenuEnum.Events, new MenuEntry(Resource.Id.menuEvents, typeof(EventsActivity), null, () => TEvents.Title) },
+			{ MenuEnum.Speakers, new MenuEntry(Resource.Id.menuSpeakers, typeof(Activitys.SpeakersActivity), null, () => TSpeakers.Title) },
 		};
 
 		protected ViewGroup mainContent;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using Android.App;
@@ -10,7 +11,6 @@ using Android.Widget;
 using Android.Views;
 
 using Core;
-using Core.Exceptions;
 using Core.Helper;
 using Core.Lang.Screens;
 using Core.Net;
@@ -33,6 +33,69 @@ namespace Droid
 		#region Variables
 		EventModel item;
 		static Dictionary<string, Tuple<int, int>> ImgsSize = new Dictionary<string, Tuple<int, int>>();
+		#endregion
+
+		#region load content
+
+		protected override void OnCreate(Bundle savedInstanceState)
+		{
+			base.OnCreate(savedInstanceState);
+
+			this.LayoutInflater.Inflate(Resource.Layout.EventDetailsLayout, mainContent, true);
+
+			// Popped, since StorageHelper.Add keeps an older event stored under the same key.
+			item = (EventModel)StorageHelper.Pop(STORAGEKEY);
+
+			var tvTitle      = FindViewById<TextView>(Resource.Id.TitleText);
+			var txtTitle     = FindViewById<TextView>(Resource.Id.txtEventTitle);
+			var txtDate      = FindViewById<TextView>(Resource.Id.txtEventDate);
+			var txtLocation  = FindViewById<TextView>(Resource.Id.txtEventLocation);
+			var txtAddress   = FindViewById<TextView>(Resource.Id.txtEventAddress);
+			var txtLink      = FindViewById<TextView>(Resource.Id.txtEventLink);
+			var imgNote      = FindViewById<ImageButton>(Resource.Id.imgBtnInfo);
+			var butSubscribe = FindViewById<Button>(Resource.Id.btnEventSubscribe);
+			var butSpeakers  = FindViewById<Button>(Resource.Id.btnEventSpeakers);
+			var butSurvey    = FindViewById<Button>(Resource.Id.btnEventSurvey);
+			var butChat      = FindViewById<Button>(Resource.Id.btnEventChat);
+
+			tvTitle.Text      = TEventDetails.Title;
+			txtTitle.Text     = item.Title;
+			txtDate.Text      = item.StartDate.Date.ToString("d/M/yyyy HH:mm", CultureInfo.InvariantCulture) + (item.EndDate != null ? " - " + item.EndDate.Date.ToString("d/M/yyyy HH:mm", CultureInfo.InvariantCulture) : string.Empty);
+			txtLocation.Text  = item.Location;
+			txtAddress.Text   = item.Street + " " + item.Number + ", " + item.City;
+			txtLink.Text      = string.IsNullOrEmpty(item.UrlMask) ? item.UrlLink : item.UrlMask;
+			butSubscribe.Text = TEventDetails.Subscribe;
+			butSpeakers.Text  = TEventDetails.Speakers;
+			butSurvey.Text    = TEventDetails.Survey;
+			butChat.Text      = TEventDetails.Chat;
+
+			tvTitle.Typeface      = Font.HelveticaBdCn;
+			txtTitle.Typeface     = Font.HelveticaBdCn;
+			txtDate.Typeface      = Font.HelveticaCn;
+			txtLocation.Typeface  = Font.HelveticaCn;
+			txtAddress.Typeface   = Font.HelveticaCn;
+			txtLink.Typeface      = Font.HelveticaCn;
+			butSubscribe.Typeface = Font.HelveticaBdCn;
+			butSpeakers.Typeface  = Font.HelveticaBdCn;
+			butSurvey.Typeface    = Font.HelveticaBdCn;
+			butChat.Typeface      = Font.HelveticaBdCn;
+
+			// The list has already put the '#' in front of the category colour.
+			FindViewById<LinearLayout>(Resource.Id.lyColor).SetBackgroundColor(Color.ParseColor(item.EventCategory.Color));
+			new ImgSliderManager(SupportFragmentManager, this, item.ImageList, FindViewById<Android.Support.V4.View.ViewPager>(Resource.Id.viewPagerImgs), FindViewById<LinearLayout>(Resource.Id.lyEventPages));
+
+			// The note button shows only when there is a note.
+			imgNote.Visibility = string.IsNullOrEmpty(item.Note) ? ViewStates.Gone : ViewStates.Visible;
+
+			txtLink.OnTouch(LinkOnClick);
+			txtAddress.OnTouch(AddressOnClick);
+			imgNote.OnTouch(NoteOnClick);
+			butSubscribe.Click += SubscribeOnClick;
+			butSpeakers.OnTouch(SpeakersOnClick);
+			butSurvey.OnTouch(GoToSurvey);
+			butChat.OnTouch(ChatOnTouch);
+		}
+
 		#endregion
 
 		#region Events

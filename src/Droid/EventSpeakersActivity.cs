@@ -3,7 +3,7 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
-using Core.Facade;
+using Core;
 using Core.Lang;
 using Core.ViewModels;
 
@@ -13,6 +13,22 @@ namespace Droid
 	public class EventSpeakersActivity : BaseActivity
 	{
         private ListView listView;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+
+            this.LayoutInflater.Inflate(Resource.Layout.EventSpeakersLayout, mainContent, true);
+
+            var tvTitle = FindViewById<TextView>(Resource.Id.TitleText);
+            listView = FindViewById<ListView>(Resource.Id.listView);
+
+            tvTitle.Text = Core.Lang.Screens.TEventSpeakers.Title;
+            tvTitle.Typeface = Font.HelveticaBdCn;
+
+            this.ShowLoadingView();
+            MainApp.Instance.EventAndSpeakersService.GetEventSpeakers(Intent.GetIntExtra("idEvent", -1), OnCallBack);
+        }
 
         void OnCallBack(EventSpeakerModel[] eventList, Core.Net.NetError error)
         {

@@ -139,7 +139,7 @@ namespace Droid
         {
             if (survey == null)
             {
-                Toast.MakeText(activity, Screens.TGeneral.Error, ToastLength.Short).Show();
+                Toast.MakeText(activity, Core.Lang.Screens.TGeneral.Error, ToastLength.Short).Show();
                 return;
             }
             // The survey is passed through storage under this key, which the survey screen must

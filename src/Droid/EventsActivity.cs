@@ -10,7 +10,6 @@ using Android.Views;
 using Android.Widget;
 using Core.Lang;
 using Core.Lang.Screens;
-using Core.MVP;
 using Core.Net;
 using Core.ViewModels;
 using Core.Services;

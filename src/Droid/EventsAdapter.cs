@@ -79,11 +79,11 @@ namespace Droid
 				holder.TxtTitle   = view.FindViewById<TextView>     (Resource.Id.txtPageTitleNameToolbar);
 				holder.TxtAddress = view.FindViewById<TextView>     (Resource.Id.txtCityAndCountry);
 
-				holder.TxtDate.Typeface=Core.Font.HelveticaCn;
-				holder.TxtYear.Typeface=Core.Font.HelveticaCn;
-				holder.TxtLocation.Typeface=Core.Font.HelveticaCn;
-				holder.TxtTitle.Typeface   =Core.Font.HelveticaBdCn;
-				holder.TxtAddress.Typeface =Core.Font.HelveticaCn;
+				holder.TxtDate.Typeface=Droid.Font.HelveticaCn;
+				holder.TxtYear.Typeface=Droid.Font.HelveticaCn;
+				holder.TxtLocation.Typeface=Droid.Font.HelveticaCn;
+				holder.TxtTitle.Typeface   =Droid.Font.HelveticaBdCn;
+				holder.TxtAddress.Typeface =Droid.Font.HelveticaCn;
 
 
 				view.Tag = holder;

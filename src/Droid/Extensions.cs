@@ -78,3 +78,20 @@ namespace Droid
         }
     }
 }
+
+namespace Droid.Extensions
+{
+    public static class LayoutExtensions
+    {
+        /// <summary>
+        /// Gives the view a background with rounded corners and a coloured border, sizes in pixels.
+        /// </summary>
+        public static void AddRoundBackground(this View view, int cornerRadius, int strokeWidth, Color strokeColor)
+        {
+            var shape = new Android.Graphics.Drawables.GradientDrawable();
+            shape.SetCornerRadius(cornerRadius);
+            shape.SetStroke(strokeWidth, strokeColor);
+            view.Background = shape;
+        }
+    }
+}

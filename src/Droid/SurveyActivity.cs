@@ -17,7 +17,6 @@ using Core.Services;
 using Core.Net;
 
 using Animation = Android.Views.Animations.Animation;
-using Ralrarex.Droid.Views.Views;
 using OxyPlot;
 
 namespace Droid

@@ -99,7 +99,7 @@ namespace Droid.Adapter
                 holder.Name = view.FindViewById<TextView> (Resource.Id.txtspeakerName);
                 holder.Image = view.FindViewById<ImageView>(Resource.Id.image);
 
-                holder.Name.Typeface = Core.Font.HelveticaCn;
+                holder.Name.Typeface = Droid.Font.HelveticaCn;
 
                 // The holder rides on the recycled view so lookups and font setup run once per
                 // inflated row.

@@ -168,6 +168,13 @@ namespace Droid
 			public const int txtTitle = 0x7f06006f;
 			public const int txtYear = 0x7f060070;
 			public const int viewPagerImgs = 0x7f060071;
+			public const int btnEventChat = 0x7f060500;
+			public const int btnEventSpeakers = 0x7f060501;
+			public const int btnEventSubscribe = 0x7f060502;
+			public const int btnEventSurvey = 0x7f060503;
+			public const int lyEventPages = 0x7f060504;
+			public const int txtEventAddress = 0x7f060505;
+			public const int txtEventLink = 0x7f060506;
 		}
 
 		public static partial class Layout
@@ -196,6 +203,10 @@ namespace Droid
 			public const int surveys_item = 0x7f030015;
 			public const int SurveysLayout = 0x7f030016;
 			public const int UserActivityLayout = 0x7f030017;
+			public const int AlertDialog = 0x7f030500;
+			public const int EventDetailsLayout = 0x7f030501;
+			public const int EventSpeakersLayout = 0x7f030502;
+			public const int SpeakerLayout = 0x7f030503;
 		}
 	}
 }

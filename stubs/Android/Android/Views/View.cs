@@ -144,6 +144,8 @@ namespace Android.Views
 
         internal Color? BackgroundColor { get; private set; }
 
+        public Android.Graphics.Drawables.Drawable Background { get; set; }
+
         public void SetBackgroundResource(int resid) => BackgroundResource = resid;
 
         public void SetBackgroundColor(Color color) => BackgroundColor = color;

@@ -27,6 +27,17 @@ namespace Android.Graphics.Drawables
         }
     }
 
+    public class GradientDrawable : Drawable
+    {
+        public void SetCornerRadius(float radius)
+        {
+        }
+
+        public void SetStroke(int width, Color color)
+        {
+        }
+    }
+
     public class ColorDrawable : Drawable
     {
         public ColorDrawable(Color color)

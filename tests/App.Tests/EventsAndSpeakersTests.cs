@@ -1,0 +1,85 @@
+using Android.Views;
+using Xunit;
+using static App.Tests.TestApp;
+
+namespace App.Tests
+{
+    /// <summary>Events list and details, event speakers, the speakers directory and a speaker, from the side menu.</summary>
+    public class EventsAndSpeakersTests
+    {
+        static Phone.Host Open(string menu)
+        {
+            var phone = StartAtHome();
+            phone.Tap("btnMenu");
+            phone.Tap(menu);
+            return phone;
+        }
+
+        [Fact]
+        public void EventsListOpensEachEventAndItsLink()
+        {
+            var phone = Open("menuEvents");
+            var list = phone.Screen();
+            Assert.Contains("\"12 / 6\" | \"2025\" | \"Congresso Nazionale 2025\" | \"Roma\"", list);
+            Assert.Contains("\"20 / 3\" | \"2025\" | \"Workshop di primavera\" | \"Milano\"", list);
+
+            phone.Item("listView", 0);
+            var screen = phone.Screen();
+            Assert.Contains("txtEventTitle TextView \"Congresso Nazionale 2025\"", screen);
+            Assert.Contains("\"12/6/2025 09:00 - 13/6/2025 18:00\"", screen);
+            Assert.Contains("evento.png", screen);
+            phone.Tap("txtEventLink");
+            Assert.Contains("opened: https://example.com/congresso", phone.Screen());
+
+            // The list stores each chosen event under the same key: the second one must show.
+            phone.Back();
+            phone.Back();
+            phone.Item("listView", 1);
+            Assert.Contains("txtEventTitle TextView \"Workshop di primavera\"", phone.Screen());
+            Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
+        public void EventSpeakersListTheSpeechesOfTheEvent()
+        {
+            var phone = Open("menuEvents");
+            phone.Item("listView", 0);
+            phone.Tap("btnEventSpeakers");
+
+            var screen = phone.Screen();
+            Assert.Contains("== EventSpeakersActivity ==", screen);
+            Assert.Contains("\"Luca Bianchi\" | \"Congresso Nazionale 2025\" | \"Relazione di apertura\"", screen);
+            Assert.Contains("\"Anna Verdi\" | \"Congresso Nazionale 2025\" | \"Nuove linee guida\"", screen);
+        }
+
+        [Fact]
+        public void SpeakersSearchAndIndex()
+        {
+            var phone = Open("menuSpeakers");
+            phone.Type("editSearch", "BIAN");
+            var found = phone.Screen();
+            Assert.Contains("listSpeakers ListView 1 rows", found);
+            Assert.Contains("\"Luca Bianchi\"", found);
+            phone.Type("editSearch", "");
+
+            // The index column's letters have no ids: "L" is the 12th.
+            ((ViewGroup)phone.Find("lyIndex")).GetChildAt(11).PerformClick();
+            phone.RunUntilIdle();
+            Assert.Contains("listSpeakers ListView 2 rows (scrolled to 1)", phone.Screen());
+        }
+
+        [Fact]
+        public void SpeakerDetailsShowEachChosenSpeaker()
+        {
+            var phone = Open("menuSpeakers");
+            phone.Item("listSpeakers", 1);
+            Assert.Contains("text_details TextView \"Presidente dell'associazione.\"", phone.Screen());
+
+            phone.Back();
+            phone.Item("listSpeakers", 0);
+            var screen = phone.Screen();
+            Assert.Contains("text_name TextView \"Anna Verdi\"", screen);
+            Assert.Contains("image_speaker ImageView img:@drawable/nopic", screen);
+        }
+    }
+}
