@@ -45,6 +45,8 @@ namespace Droid
 		{
 			{ MenuEnum.Home, new MenuEntry(Resource.Id.menuHome, typeof(HomeActivity), null, () => THome.Title) },
 			{ MenuEnum.User, new MenuEntry(Resource.Id.menuUser, typeof(UserActivity), null, () => TUser.Title) },
+			{ MenuEnum.Events, new MenuEntry(Resource.Id.menuEvents, typeof(EventsActivity), null, () => TEvents.Title) },
+			{ MenuEnum.Speakers, new MenuEntry(Resource.Id.menuSpeakers, typeof(Activitys.SpeakersActivity), null, () => TSpeakers.Title) },
 		};
 
 		protected ViewGroup mainContent;
