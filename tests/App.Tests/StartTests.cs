@@ -10,7 +10,6 @@ namespace App.Tests
         public void LoginOpensHome()
         {
             var screen = StartAtHome().Screen();
-            System.Console.WriteLine("SCREEN: " + screen);
 
             Assert.Contains("Congresso Nazionale 2025", screen);
             Assert.Empty(StartPhone().Errors);
@@ -37,6 +36,23 @@ namespace App.Tests
             phone.Tap("btnLogin");
 
             Assert.Contains("toast: \"Compila tutti i campi\"", phone.Screen());
+        }
+    
+        [Fact]
+        public void MenuBringsAnOpenScreenToTheFront()
+        {
+            var phone = StartAtHome();
+            foreach (var entry in new[] { "menuEvents", "menuSpeakers", "menuEvents" })
+            {
+                phone.Tap("btnMenu");
+                phone.Tap(entry);
+            }
+            Assert.Contains("== EventsActivity ==", phone.Screen());
+
+            phone.Back();
+            Assert.Contains("== SpeakersActivity ==", phone.Screen());
+            phone.Back();
+            Assert.Contains("== HomeActivity ==", phone.Screen());
         }
     }
 }
