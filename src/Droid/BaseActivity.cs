@@ -44,6 +44,7 @@ namespace Droid
 		static readonly Dictionary<MenuEnum, MenuEntry> Menu = new Dictionary<MenuEnum, MenuEntry>
 		{
 			{ MenuEnum.Home, new MenuEntry(Resource.Id.menuHome, typeof(HomeActivity), null, () => THome.Title) },
+			{ MenuEnum.Survey, new MenuEntry(Resource.Id.menuSurvey, typeof(SurveysActivity), null, () => TSurveys.Title) },
 		};
 
 		protected ViewGroup mainContent;

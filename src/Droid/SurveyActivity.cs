@@ -17,7 +17,6 @@ using Core.Services;
 using Core.Net;
 
 using Animation = Android.Views.Animations.Animation;
-using Ralrarex.Droid.Views.Views;
 using OxyPlot;
 
 namespace Droid
@@ -33,6 +32,72 @@ namespace Droid
 		private SurveyModel item;
 
 		private SurveyManager surveyManager;
+
+		private ViewPager viewPager;
+
+		protected override void OnCreate (Bundle savedInstanceState)
+		{
+			base.OnCreate (savedInstanceState);
+
+			this.LayoutInflater.Inflate (Resource.Layout.SurveyLayout, mainContent, true);
+
+			// Popped, since StorageHelper.Add keeps an old value under the same key.
+			item = (SurveyModel)Core.Helper.StorageHelper.Pop (STORAGEKEY);
+			// Restores the progress saved by OnPause.
+			surveyManager = new SurveyManager (item);
+
+			var txtTitle = FindViewById<TextView> (Resource.Id.TitleText);
+			var txtCountdown = FindViewById<TextView> (Resource.Id.txtCountdown);
+			var btnResult = FindViewById<Button> (Resource.Id.btnResult);
+			viewPager = FindViewById<ViewPager> (Resource.Id.viewPager);
+
+			txtTitle.Text = item.Title;
+			btnResult.Text = Core.Lang.Screens.TSurveys.Result;
+			txtTitle.Typeface = Font.HelveticaBdCn;
+			txtCountdown.Typeface = Font.HelveticaCn;
+			btnResult.Typeface = Font.HelveticaBdCn;
+
+			surveyManager.Countdown += (left) => {
+				txtCountdown.Visibility = ViewStates.Visible;
+				txtCountdown.Text = left.ToString (@"mm\:ss");
+			};
+			surveyManager.Done += () => txtCountdown.Visibility = ViewStates.Gone;
+			btnResult.Click += (sender, e) => ShowResult ();
+
+			// IsClose waits for the server's answer, which arrives on the main thread, so it is read
+			// on a pool thread; the pages are built once it is known, with the survey's IsActive.
+			this.ShowLoadingView ();
+			System.Threading.ThreadPool.QueueUserWorkItem ((object state) => {
+				var isClose = surveyManager.IsClose;
+				RunOnUiThread (() => {
+					this.HideLoadingView ();
+					new QuestionSliderManager (SupportFragmentManager, this, surveyManager, viewPager, FindViewById<LinearLayout> (Resource.Id.lyPageCount));
+					if (isClose)
+						btnResult.Visibility = ViewStates.Visible;
+					surveyManager.Start ();
+				});
+			});
+		}
+
+		/// <summary>
+		/// The results of the question shown, from a closed survey.
+		/// </summary>
+		private void ShowResult ()
+		{
+			// The closing page has no question.
+			if (viewPager.CurrentItem >= surveyManager.Count)
+				return;
+
+			var question = surveyManager [viewPager.CurrentItem];
+			surveyManager.GetAnswer (question.Id, (PlotModel model, NetError error) => {
+				if (this.HasNetError (error))
+					return;
+				if (model == null)
+					Toast.MakeText (this, Core.Lang.Screens.TSurveys.NoResult, ToastLength.Short).Show ();
+				else
+					ChartDialog.NewInstance (this, model, Core.Lang.Screens.TGeneral.Close, title: question.Statement).Show ();
+			});
+		}
 
 		protected override void OnPause ()
 		{

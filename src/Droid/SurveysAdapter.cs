@@ -9,7 +9,6 @@ using Android.Widget;
 using Core.Helper;
 using Core.Lang;
 using Core.ViewModels;
-using Droid.Adapter;
 using Java.Lang;
 using Newtonsoft.Json;
 using String = System.String;

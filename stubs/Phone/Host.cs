@@ -113,12 +113,22 @@ namespace Phone
             });
         }
 
-        /// <summary>Taps row N of a list: the row's own click listener, else the list's ItemClick, else the row's first clickable view.</summary>
+        /// <summary>Taps row N of a list: the row's own click listener, else the list's ItemClick, else the row's first clickable view.
+        /// In another view group (a radio group's buttons made in code, without ids) it taps the group's visible child N.</summary>
         public void Item(string id, int n)
         {
             Act(() =>
             {
-                if (!(Find(id) is ListView list)) throw new HostException($"'{id}' is not a list");
+                var found = Find(id);
+                if (!(found is ListView list))
+                {
+                    if (!(found is ViewGroup group)) throw new HostException($"'{id}' is not a list");
+                    var children = Device.Children(group).Where(c => c.Visibility == ViewStates.Visible).ToList();
+                    if (n < 0 || n >= children.Count) throw new HostException($"'{id}' has {children.Count} view(s), no view {n}");
+                    if (!children[n].Enabled) throw new HostException($"view {n} of '{id}' is disabled");
+                    children[n].PerformClick();
+                    return;
+                }
                 var rows = Device.Rows(list);
                 if (n < 0 || n >= rows.Count) throw new HostException($"'{id}' has {rows.Count} row(s), no row {n}");
                 Device.TouchOutsidePopups(list);

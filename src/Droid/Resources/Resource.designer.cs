@@ -168,6 +168,10 @@ namespace Droid
 			public const int txtTitle = 0x7f06006f;
 			public const int txtYear = 0x7f060070;
 			public const int viewPagerImgs = 0x7f060071;
+			public const int viewPager = 0x7f060600;
+			public const int lyPageCount = 0x7f060601;
+			public const int txtCountdown = 0x7f060602;
+			public const int btnResult = 0x7f060603;
 		}
 
 		public static partial class Layout
@@ -196,6 +200,7 @@ namespace Droid
 			public const int surveys_item = 0x7f030015;
 			public const int SurveysLayout = 0x7f030016;
 			public const int UserActivityLayout = 0x7f030017;
+			public const int SurveyLayout = 0x7f030600;
 		}
 	}
 }
