@@ -47,6 +47,7 @@ namespace Droid
 			{ MenuEnum.User, new MenuEntry(Resource.Id.menuUser, typeof(UserActivity), null, () => TUser.Title) },
 			{ MenuEnum.Events, new MenuEntry(Resource.Id.menuEvents, typeof(EventsActivity), null, () => TEvents.Title) },
 			{ MenuEnum.Speakers, new MenuEntry(Resource.Id.menuSpeakers, typeof(Activitys.SpeakersActivity), null, () => TSpeakers.Title) },
+			{ MenuEnum.Survey, new MenuEntry(Resource.Id.menuSurvey, typeof(SurveysActivity), null, () => TSurveys.Title) },
 		};
 
 		protected ViewGroup mainContent;

@@ -109,10 +109,11 @@ namespace App.Tests
             Login(Mario);
             var survey = Call<SurveyModel[]>(App.EventAndSpeakersService.GetSurveys).Result.Single(s => s.Id == 301);
             var before = Server.CountAnswers(301)[30101][1];
+            var manager = new SurveyManager(survey);
             var question = survey.Questions.Single(q => q.Id == 30101);
             question.SelectedAnswer = 1;
 
-            Assert.True(Call<bool>(cb => new SurveyManager(survey).Send(question, cb)).Result);
+            Assert.True(Call<bool>(cb => manager.Send(question, cb)).Result);
             Assert.Equal(before + 1, Server.CountAnswers(301)[30101][1]);
             Assert.False(Call<bool>(cb => App.EventAndSpeakersService.IsSurveyClose(301, cb)).Result);
             var answers = Call<SurveyAnswer[]>(cb => App.EventAndSpeakersService.GetSurveyAnswers(302, cb)).Result;

@@ -175,6 +175,10 @@ namespace Droid
 			public const int lyEventPages = 0x7f060504;
 			public const int txtEventAddress = 0x7f060505;
 			public const int txtEventLink = 0x7f060506;
+			public const int viewPager = 0x7f060600;
+			public const int lyPageCount = 0x7f060601;
+			public const int txtCountdown = 0x7f060602;
+			public const int btnResult = 0x7f060603;
 		}
 
 		public static partial class Layout
@@ -207,6 +211,7 @@ namespace Droid
 			public const int EventDetailsLayout = 0x7f030501;
 			public const int EventSpeakersLayout = 0x7f030502;
 			public const int SpeakerLayout = 0x7f030503;
+			public const int SurveyLayout = 0x7f030600;
 		}
 	}
 }
