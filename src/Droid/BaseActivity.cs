@@ -44,6 +44,7 @@ namespace Droid
 		static readonly Dictionary<MenuEnum, MenuEntry> Menu = new Dictionary<MenuEnum, MenuEntry>
 		{
 			{ MenuEnum.Home, new MenuEntry(Resource.Id.menuHome, typeof(HomeActivity), null, () => THome.Title) },
+			{ MenuEnum.Chat, new MenuEntry(Resource.Id.menuChat, typeof(ChatActivity), null, () => TChat.Title) },
 		};
 
 		protected ViewGroup mainContent;

@@ -153,8 +153,17 @@ namespace Droid
 			base.OnNewIntent (intent);
 
 			// Replacing Intent makes later reads see the newest extras; OnCreate does not run
-			// again for it.
+			// again for it, so the chat the new intent names is shown here.
 			Intent = intent;
+
+			conId = Intent.GetIntExtra ("ContentId",-1);
+			item = Core.Helper.StorageHelper.Pop (ChatModel) as ChatModel;
+
+			if (item == null) {
+				LoadContent (conId, Intent.GetIntExtra ("ChatId",-1));
+			} else {
+				InitializeChat ();
+			}
 		}
 
 		protected override void OnDestroy ()

@@ -50,6 +50,9 @@ namespace Droid
 			public const int my_selected_round = 0x7f020009;
 			public const int nopic = 0x7f02000a;
 			public const int point = 0x7f02000b;
+			public const int ic_send = 0x7f020700;
+			public const int ic_attach = 0x7f020701;
+			public const int ic_load_more = 0x7f020702;
 		}
 
 		public static partial class Id
@@ -168,6 +171,10 @@ namespace Droid
 			public const int txtTitle = 0x7f06006f;
 			public const int txtYear = 0x7f060070;
 			public const int viewPagerImgs = 0x7f060071;
+			public const int headerLoad = 0x7f060700;
+			public const int txtCloseChat = 0x7f060701;
+			public const int btnAddImage = 0x7f060702;
+			public const int btnSend = 0x7f060703;
 		}
 
 		public static partial class Layout
@@ -196,6 +203,7 @@ namespace Droid
 			public const int surveys_item = 0x7f030015;
 			public const int SurveysLayout = 0x7f030016;
 			public const int UserActivityLayout = 0x7f030017;
+			public const int ChatDetailsRow = 0x7f030700;
 		}
 	}
 }
