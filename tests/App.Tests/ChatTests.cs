@@ -13,27 +13,24 @@ namespace App.Tests
     /// <summary>The chats: the list and its filter, a conversation, sending, a new chat from an event.</summary>
     public class ChatTests
     {
-        static Phone.Host AtChats()
+        static Phone.Host AtChat601()
         {
             var phone = StartAtHome();
             phone.Tap("btnMenu");
             phone.Tap("menuChat");
-            return phone;
-        }
-
-        static Phone.Host AtChat601()
-        {
-            var phone = AtChats();
             // Other tests may open newer chats: 601 is the row of 1 June.
             var row = phone.Screen().Split('\n').Select(l => l.Trim()).First(l => l.Contains("\"01/06\""));
             phone.Item("listSurvey", int.Parse(row.Substring(1, row.IndexOf(']') - 1)));
             return phone;
         }
 
+        /// <summary>The chat list comes back through the menu, above chat 601: the tapped chat replaces it.</summary>
         [Fact]
         public void ListFiltersOpenAndClosedChatsAndOpensTheTappedOne()
         {
-            var phone = AtChats();
+            var phone = AtChat601();
+            phone.Tap("btnMenu");
+            phone.Tap("menuChat");
             var open = phone.Screen();
             phone.Tap("editSearch");
             phone.Item("lvFilters", 1);
@@ -96,6 +93,17 @@ namespace App.Tests
             Assert.EndsWith("evento.png", Assert.Single(sent.Images).Name);
             Assert.Contains("\"Ecco la ricevuta\" | img:" + Server.BaseUrl + "resources/requests/601/", phone.Screen());
             Assert.DoesNotContain("viewPagerImgs", phone.Screen());
+        }
+
+        [Fact]
+        public void AnEmptyMessageIsNotSent()
+        {
+            var phone = AtChat601();
+            var count = Server.Requests.Single(r => r.Id == 601).Messages.Count;
+            phone.Tap("btnSend");
+
+            Assert.Contains("toast: \"Il messaggio è vuoto\"", phone.Screen());
+            Assert.Equal(count, Server.Requests.Single(r => r.Id == 601).Messages.Count);
         }
 
         /// <summary>As EventDetailsActivity opens it for an event without a chat, once a category is chosen.</summary>
