@@ -48,6 +48,7 @@ namespace Droid
 			{ MenuEnum.Events, new MenuEntry(Resource.Id.menuEvents, typeof(EventsActivity), null, () => TEvents.Title) },
 			{ MenuEnum.Speakers, new MenuEntry(Resource.Id.menuSpeakers, typeof(Activitys.SpeakersActivity), null, () => TSpeakers.Title) },
 			{ MenuEnum.Survey, new MenuEntry(Resource.Id.menuSurvey, typeof(SurveysActivity), null, () => TSurveys.Title) },
+			{ MenuEnum.Chat, new MenuEntry(Resource.Id.menuChat, typeof(ChatActivity), null, () => TChat.Title) },
 		};
 
 		protected ViewGroup mainContent;

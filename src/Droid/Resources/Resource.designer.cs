@@ -50,6 +50,9 @@ namespace Droid
 			public const int my_selected_round = 0x7f020009;
 			public const int nopic = 0x7f02000a;
 			public const int point = 0x7f02000b;
+			public const int ic_send = 0x7f020700;
+			public const int ic_attach = 0x7f020701;
+			public const int ic_load_more = 0x7f020702;
 		}
 
 		public static partial class Id
@@ -179,6 +182,10 @@ namespace Droid
 			public const int lyPageCount = 0x7f060601;
 			public const int txtCountdown = 0x7f060602;
 			public const int btnResult = 0x7f060603;
+			public const int headerLoad = 0x7f060700;
+			public const int txtCloseChat = 0x7f060701;
+			public const int btnAddImage = 0x7f060702;
+			public const int btnSend = 0x7f060703;
 		}
 
 		public static partial class Layout
@@ -212,6 +219,7 @@ namespace Droid
 			public const int EventSpeakersLayout = 0x7f030502;
 			public const int SpeakerLayout = 0x7f030503;
 			public const int SurveyLayout = 0x7f030600;
+			public const int ChatDetailsRow = 0x7f030700;
 		}
 	}
 }
