@@ -67,6 +67,14 @@ namespace Core
 		}
 
 		/// <summary>
+		/// The notifications received, kept on the device
+		/// </summary>
+		private TalraFen.ContentManager.NotificationManager Store
+		{
+			get { return TalraFen.ContentManager.NotificationManager.Instance; }
+		}
+
+		/// <summary>
 		/// Obtiene el <seealso cref="MainApp"/>
 		/// </summary>
 		private MainApp MainApp
@@ -85,8 +93,8 @@ namespace Core
 		#endregion
 
 		/// <summary>
-		/// Marks a notification as read on the server; a null notification is ignored and no
-		/// callback is passed.
+		/// Marks the stored notification with the same id as read, on the device and on the server;
+		/// a null notification is ignored and no callback is passed.
 		/// </summary>
 		public void ReadNotification(NotificationModel notification)
 		{
@@ -94,6 +102,8 @@ namespace Core
 			{
 				return;
 			}
+			Store.Read(Store.AllNotifications.First(e => e.Equals(notification)));
+			Store.Save();
 			Service.ReadNotification(notification, null);
 		}
 
@@ -181,8 +191,10 @@ namespace Core
 				return;
 			}
 
-			// send notification ack
-			Service.AckNotification(e.Notification, null);
+			// keep the notification and send its ack
+			Store.Add(e.Notification);
+			Store.Ack(e.Notification);
+			Store.Save();
 
 			// Content is refreshed first so the event or news lookup below sees current data; on
 			// error nothing is raised.

@@ -6,6 +6,8 @@ using Android.OS;
 using Android.Support.V4.Content;
 using Android.Views;
 using Android.Widget;
+using Core;
+using Core.Helper;
 using Core.Lang.Screens;
 using Core.Net;
 
@@ -44,6 +46,9 @@ namespace Droid
 		static readonly Dictionary<MenuEnum, MenuEntry> Menu = new Dictionary<MenuEnum, MenuEntry>
 		{
 			{ MenuEnum.Home, new MenuEntry(Resource.Id.menuHome, typeof(HomeActivity), null, () => THome.Title) },
+			{ MenuEnum.News, new MenuEntry(Resource.Id.menuNews, typeof(NewsActivity), NewsActivity.Type.NEWS, () => TNews.Title) },
+			{ MenuEnum.Download, new MenuEntry(Resource.Id.menuDownload, typeof(NewsActivity), NewsActivity.Type.DOWNLOADS, () => TDownload.Title) },
+			{ MenuEnum.Notifications, new MenuEntry(Resource.Id.menuNotifications, typeof(NewsActivity), NewsActivity.Type.NOTIFICATIONS, () => TNotification.Title) },
 		};
 
 		protected ViewGroup mainContent;
@@ -79,6 +84,19 @@ namespace Droid
 
 			Badge.Changed += ShowBadge;
 			ShowBadge();
+		}
+
+		protected override void OnResume()
+		{
+			base.OnResume();
+			MainApp.Instance.NotificationManager.OnNotification += OnNotification;
+			MainApp.Instance.NewsService.GetNotificationsNr((count, error) => Badge.Count = count);
+		}
+
+		protected override void OnPause()
+		{
+			MainApp.Instance.NotificationManager.OnNotification -= OnNotification;
+			base.OnPause();
 		}
 
 		protected override void OnDestroy()
@@ -155,6 +173,49 @@ namespace Droid
 				intent.PutExtra(TypeExtra, entry.Extra);
 			intent.SetFlags(ActivityFlags.ReorderToFront);
 			StartActivity(intent);
+		}
+
+		/// <summary>
+		/// A push has arrived (a chat push on a pool thread): the badge counts it and the screen in
+		/// front opens what it points to.
+		/// </summary>
+		void OnNotification(object sender, NotificationEventArgs e)
+		{
+			RunOnUiThread(() =>
+			{
+				MainApp.Instance.NewsService.GetNotificationsNr((count, error) => Badge.Count = count);
+				// An unknown module comes as null, an event or news no longer in the content with a
+				// null Model: nothing opens.
+				if (e == null || (e.Model == null && e.ForScreen != ScreenType.Home))
+					return;
+
+				switch (e.ForScreen)
+				{
+					case ScreenType.Home:
+						OnMenuClick(MenuEnum.Home);
+						break;
+					case ScreenType.News:
+						StorageHelper.Add(NewDetailsActivity.STORAGEKEY, e.Model);
+						var intent = new Intent(this, typeof(NewDetailsActivity));
+						intent.PutExtra(TypeExtra, NewsActivity.Type.NEWS);
+						StartActivity(intent);
+						break;
+					case ScreenType.Event:
+						// MERGE GAP (issue 8): EventDetailsActivity comes into the build with issue 5;
+						// then this case is:
+						// StorageHelper.Add(EventDetailsActivity.STORAGEKEY, e.Model);
+						// StartActivity(typeof(EventDetailsActivity));
+						break;
+					case ScreenType.Chat:
+						// MERGE GAP (issue 8): ChatDetailsActivity comes into the build with issue 7;
+						// then this case is:
+						// StorageHelper.Add(ChatDetailsActivity.ChatModel, e.Model);
+						// var chat = new Intent(this, typeof(ChatDetailsActivity));
+						// chat.SetFlags(ActivityFlags.ReorderToFront);
+						// StartActivity(chat);
+						break;
+				}
+			});
 		}
 
 		void MarkItem(MenuEnum item, bool selected)

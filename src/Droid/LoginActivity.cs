@@ -6,16 +6,22 @@ using Core;
 using Core.Lang.Screens;
 using Core.Net;
 using Core.ViewModels;
+using PushNotification.Plugin;
 
 namespace Droid
 {
 	/// <summary>
-	/// The start: loads the fonts, signs the user in (which also downloads the content) and opens
-	/// home.
+	/// The start: loads the fonts, readies the push plugin, signs the user in (which also downloads
+	/// the content), listens for push notifications and opens home.
 	/// </summary>
 	[Activity(Label = "Droid", MainLauncher = true, ScreenOrientation = ScreenOrientation.Portrait)]
 	public class LoginActivity : Activity
 	{
+		/// <summary>
+		/// The push service's sender id of the app.
+		/// </summary>
+		const string PushSenderId = "YOUR_SENDER_ID_HERE";
+
 		EditText editEmail;
 		EditText editPassword;
 		CheckBox checkRemember;
@@ -24,6 +30,8 @@ namespace Droid
 		{
 			base.OnCreate(savedInstanceState);
 			Font.Init(this);
+			// The push plugin delivers to the app's listener.
+			CrossPushNotification.Initialize(AppConfig.NotificationCenter, PushSenderId);
 			SetContentView(Resource.Layout.LoginLayout);
 
 			editEmail = FindViewById<EditText>(Resource.Id.editEmail);
@@ -76,6 +84,8 @@ namespace Droid
 				return;
 			}
 
+			// Signed in: the device registers for push notifications with this user.
+			MainApp.Instance.NotificationManager.StartLisening();
 			StartActivity(typeof(HomeActivity));
 			Finish();
 		}

@@ -93,7 +93,7 @@ namespace Droid {
         }
 
         /// <summary>
-        /// Resets the unread badge to the number of unread notifications returned by the backend.
+        /// Resets the unread badge to the number of unread notifications kept on the device.
         /// </summary>
         void OnNotificationCallBack(IList<NotificationModel> result, Core.Net.NetError error) {
             LoadingView.HideLoadingView(this);
@@ -131,11 +131,12 @@ namespace Droid {
             switch (type) {
                 case Type.NOTIFICATIONS:
                     Toast.MakeText(this, "Item selected : " + e.Position, ToastLength.Short).Show();
-                    // The item is only marked read on the device, and the badge drops by one on
-                    // every tap, even when the item was already read.
+                    // The item is marked read here, in the stored notifications and on the server,
+                    // and the badge counts the unread ones left.
                     listNotificationModel [e.Position].Read = true;
+                    MainApp.Instance.NotificationManager.ReadNotification (new TalraFen.Api.Models.NotificationModel { Id = listNotificationModel [e.Position].Id });
 
-                    Badge.Count--;
+                    Badge.Count = listNotificationModel.Where (x => x.Read == false).Count ();
 
                     ((NotificationAdapter)listNews.Adapter).NotifyDataSetChanged ();
                     break;

@@ -56,15 +56,20 @@ namespace Core.Services
 
 		public void GetNotificationsNr(ServiceCallback<int> callback)
 		{
-			callback?.Invoke(0, null);
+			callback?.Invoke(TalraFen.ContentManager.NotificationManager.Instance.UnReadNotifications.Length, null);
 		}
 
 
 
 
+		/// <summary>
+		/// The notifications kept on the device, with their read marks.
+		/// </summary>
 		public void GetNotifications(ServiceCallback<IList<NotificationModel>> callback)
 		{
-			var notifications = new List<NotificationModel>();
+			var notifications = TalraFen.ContentManager.NotificationManager.Instance.AllNotifications
+				.Select(e => new NotificationModel { Id = e.Id, Title = e.Title, Details = e.Message, Read = e.Read })
+				.ToList();
 
 			callback?.Invoke(notifications, null);
 		}

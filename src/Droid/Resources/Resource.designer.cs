@@ -168,6 +168,8 @@ namespace Droid
 			public const int txtTitle = 0x7f06006f;
 			public const int txtYear = 0x7f060070;
 			public const int viewPagerImgs = 0x7f060071;
+			public const int imgUnread = 0x7f060800;
+			public const int btnLink = 0x7f060801;
 		}
 
 		public static partial class Layout
@@ -196,6 +198,8 @@ namespace Droid
 			public const int surveys_item = 0x7f030015;
 			public const int SurveysLayout = 0x7f030016;
 			public const int UserActivityLayout = 0x7f030017;
+			public const int item_notification = 0x7f030800;
+			public const int NewDetailsLayout = 0x7f030801;
 		}
 	}
 }

@@ -17,18 +17,16 @@ namespace TalraFen.ContentManager
     public class NotificationManager
     {
         /// <summary>
-        /// Instance field, not static: each object makes its own Lazy, and the constructor is
-        /// private, so Instance is only reachable from inside this class.
+        /// The single store, created and loaded on first access to Instance.
         /// </summary>
-        private Lazy<NotificationManager> _instance = new Lazy<NotificationManager>(() => new NotificationManager());
+        private static Lazy<NotificationManager> _instance = new Lazy<NotificationManager>(() => new NotificationManager());
         readonly IList<NotificationModel> _notifications = new List<NotificationModel>();
         NotificationService _service = new NotificationService(Manager.ContentManager.apiConfig.BaseUrl);
 
         /// <summary>
-        /// Joined with no separator, so the file lands beside the Personal folder, named with
-        /// notification.json appended to its last segment.
+        /// notification.json in the Personal folder.
         /// </summary>
-        static string JsonPath = Utils.ApplicationDocumentsPath + "notification.json";
+        static string JsonPath = Path.Combine(Utils.ApplicationDocumentsPath, "notification.json");
 
         NotificationManager() 
         {
@@ -44,7 +42,7 @@ namespace TalraFen.ContentManager
             }
         }
 
-        public NotificationManager Instance { get { return _instance.Value; } }
+        public static NotificationManager Instance { get { return _instance.Value; } }
 
         public NotificationModel[] AllNotifications => _notifications.ToArray();
         public NotificationModel[] UnReadNotifications => _notifications.Where(e => !e.Read).ToArray();

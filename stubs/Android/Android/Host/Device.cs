@@ -70,6 +70,9 @@ namespace Android.Host
         /// <summary>Forgets everything (for tests that start the app again in the same process).</summary>
         public static void Reset()
         {
+            // The activities of the run before close as the system closes an app (paused, stopped, destroyed), so that
+            // none stays resumed, listening to the app's static events.
+            foreach (var activity in Stack.AsEnumerable().Reverse().ToList()) Remove(activity, revive: false);
             Stack.Clear();
             DialogList.Clear();
             PopupList.Clear();
