@@ -6,6 +6,8 @@ using Android.OS;
 using Android.Support.V4.Content;
 using Android.Views;
 using Android.Widget;
+using Core;
+using Core.Helper;
 using Core.Lang.Screens;
 using Core.Net;
 
@@ -49,6 +51,9 @@ namespace Droid
 			{ MenuEnum.Speakers, new MenuEntry(Resource.Id.menuSpeakers, typeof(Activitys.SpeakersActivity), null, () => TSpeakers.Title) },
 			{ MenuEnum.Survey, new MenuEntry(Resource.Id.menuSurvey, typeof(SurveysActivity), null, () => TSurveys.Title) },
 			{ MenuEnum.Chat, new MenuEntry(Resource.Id.menuChat, typeof(ChatActivity), null, () => TChat.Title) },
+			{ MenuEnum.News, new MenuEntry(Resource.Id.menuNews, typeof(NewsActivity), NewsActivity.Type.NEWS, () => TNews.Title) },
+			{ MenuEnum.Download, new MenuEntry(Resource.Id.menuDownload, typeof(NewsActivity), NewsActivity.Type.DOWNLOADS, () => TDownload.Title) },
+			{ MenuEnum.Notifications, new MenuEntry(Resource.Id.menuNotifications, typeof(NewsActivity), NewsActivity.Type.NOTIFICATIONS, () => TNotification.Title) },
 		};
 
 		protected ViewGroup mainContent;
@@ -84,6 +89,19 @@ namespace Droid
 
 			Badge.Changed += ShowBadge;
 			ShowBadge();
+		}
+
+		protected override void OnResume()
+		{
+			base.OnResume();
+			MainApp.Instance.NotificationManager.OnNotification += OnNotification;
+			MainApp.Instance.NewsService.GetNotificationsNr((count, error) => Badge.Count = count);
+		}
+
+		protected override void OnPause()
+		{
+			MainApp.Instance.NotificationManager.OnNotification -= OnNotification;
+			base.OnPause();
 		}
 
 		protected override void OnDestroy()
@@ -160,6 +178,45 @@ namespace Droid
 				intent.PutExtra(TypeExtra, entry.Extra);
 			intent.SetFlags(ActivityFlags.ReorderToFront);
 			StartActivity(intent);
+		}
+
+		/// <summary>
+		/// A push has arrived (a chat push on a pool thread): the badge counts it and the screen in
+		/// front opens what it points to.
+		/// </summary>
+		void OnNotification(object sender, NotificationEventArgs e)
+		{
+			RunOnUiThread(() =>
+			{
+				MainApp.Instance.NewsService.GetNotificationsNr((count, error) => Badge.Count = count);
+				// An unknown module comes as null, an event or news no longer in the content with a
+				// null Model: nothing opens.
+				if (e == null || (e.Model == null && e.ForScreen != ScreenType.Home))
+					return;
+
+				switch (e.ForScreen)
+				{
+					case ScreenType.Home:
+						OnMenuClick(MenuEnum.Home);
+						break;
+					case ScreenType.News:
+						StorageHelper.Add(NewDetailsActivity.STORAGEKEY, e.Model);
+						var intent = new Intent(this, typeof(NewDetailsActivity));
+						intent.PutExtra(TypeExtra, NewsActivity.Type.NEWS);
+						StartActivity(intent);
+						break;
+					case ScreenType.Event:
+						StorageHelper.Add(EventDetailsActivity.STORAGEKEY, e.Model);
+						StartActivity(typeof(EventDetailsActivity));
+						break;
+					case ScreenType.Chat:
+						StorageHelper.Add(ChatDetailsActivity.ChatModel, e.Model);
+						var chat = new Intent(this, typeof(ChatDetailsActivity));
+						chat.SetFlags(ActivityFlags.ReorderToFront);
+						StartActivity(chat);
+						break;
+				}
+			});
 		}
 
 		void MarkItem(MenuEnum item, bool selected)

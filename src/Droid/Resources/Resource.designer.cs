@@ -186,6 +186,8 @@ namespace Droid
 			public const int txtCloseChat = 0x7f060701;
 			public const int btnAddImage = 0x7f060702;
 			public const int btnSend = 0x7f060703;
+			public const int imgUnread = 0x7f060800;
+			public const int btnLink = 0x7f060801;
 		}
 
 		public static partial class Layout
@@ -220,6 +222,8 @@ namespace Droid
 			public const int SpeakerLayout = 0x7f030503;
 			public const int SurveyLayout = 0x7f030600;
 			public const int ChatDetailsRow = 0x7f030700;
+			public const int item_notification = 0x7f030800;
+			public const int NewDetailsLayout = 0x7f030801;
 		}
 	}
 }
