@@ -109,6 +109,8 @@ namespace App.Tests
             Login(Mario);
             var survey = Call<SurveyModel[]>(App.EventAndSpeakersService.GetSurveys).Result.Single(s => s.Id == 301);
             var before = Server.CountAnswers(301)[30101][1];
+            // Progress that a survey screen saved in this run would make the survey done.
+            foreach (var file in Directory.GetFiles(Home, "survey*_301.bin")) File.Delete(file);
             var manager = new SurveyManager(survey);
             var question = survey.Questions.Single(q => q.Id == 30101);
             question.SelectedAnswer = 1;
