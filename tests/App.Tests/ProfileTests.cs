@@ -18,12 +18,13 @@ namespace App.Tests
         [Fact]
         public void EditedProfileAndPhotoAreSaved()
         {
+            var phone = StartAtHome();
             var mario = Server.FindUser(1);
             var before = JsonConvert.SerializeObject(mario);
             var photo = Path.Combine(Home, "data", "images", "persona.png");
             try
             {
-                var phone = OpenProfile(StartAtHome());
+                OpenProfile(phone);
                 phone.Type("editName", "Marco");
                 phone.Tap("checkMembership");
                 phone.Item("lvFilters", 1);
