@@ -1,4 +1,4 @@
-// The Phone command: phone [DATA_DIR] [--app ASSEMBLY]; reads one command a line and prints the screen after each.
+// The Phone command: phone [DATA_DIR]; reads one command a line and prints the screen after each.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -9,20 +9,19 @@ using System.Runtime.CompilerServices;
 namespace Phone
 {
     /// <summary>Runs the app with HOME set to DATA_DIR (default ./phone-data), prints the screen, then reads commands
-    /// from standard input; --app runs another app assembly than Droid.</summary>
+    /// from standard input.</summary>
     public static class Program
     {
         const string Usage = "commands: tap ID | item ID N | type ID TEXT | page ID N | back | pick FILE | push JSON | screen | quit";
 
         public static int Main(string[] args)
         {
-            string dataDir = null, app = null;
+            string dataDir = null;
             for (var i = 0; i < args.Length; i++)
             {
-                if (args[i] == "--app" && i + 1 < args.Length) app = args[++i];
-                else if (args[i] == "--help" || args[i] == "-h")
+                if (args[i] == "--help" || args[i] == "-h")
                 {
-                    Console.WriteLine("usage: phone [DATA_DIR] [--app ASSEMBLY]\n" + Usage);
+                    Console.WriteLine("usage: phone [DATA_DIR]\n" + Usage);
                     return 0;
                 }
                 else dataDir = args[i];
@@ -41,7 +40,7 @@ namespace Phone
                 }
                 return Restart(args, dataDir);
             }
-            return Run(app);
+            return Run();
         }
 
         static int Restart(string[] args, string dataDir)
@@ -63,9 +62,9 @@ namespace Phone
         static string Quote(string arg) => "\"" + arg.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int Run(string appPath)
+        static int Run()
         {
-            var host = new Host(appPath == null ? null : Assembly.LoadFrom(appPath));
+            var host = new Host();
             try
             {
                 host.Start();
