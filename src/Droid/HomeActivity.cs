@@ -111,8 +111,7 @@ namespace Droid
 		}
 
 		/// <summary>
-		/// The content's colours may come without the leading '#'; a colour that does not parse
-		/// leaves the text colour as it is.
+		/// The content's colours may come without the leading '#', as EventsAdapter finds too.
 		/// </summary>
 		static void SetTextColor(TextView view, string hex)
 		{
@@ -120,13 +119,7 @@ namespace Droid
 				return;
 			if (!hex.StartsWith("#"))
 				hex = "#" + hex;
-			try
-			{
-				view.SetTextColor(Color.ParseColor(hex));
-			}
-			catch
-			{
-			}
+			view.SetTextColor(Color.ParseColor(hex));
 		}
 	}
 }
