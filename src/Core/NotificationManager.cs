@@ -253,12 +253,10 @@ namespace Core
 			switch (module)
 			{
 				case ScreenType.Event:
-                    // Without a sub-module id no lookup runs and the callback is never called.
-                    if (subModule != null)
+                    // Model is null when the push names no event or no event has that id.
                         MainApp.EventAndSpeakersService.GetEvents((result, error) =>
                         {
-                            // Model is null when no event has that id.
-                            var model = result.FirstOrDefault(e => e.Id == subModule.Value);
+                            var model = result.FirstOrDefault(e => e.Id == subModule);
 
                             callback?.Invoke(new NotificationEventArgs(module, notification, model, notification.Title, notification.Message));
                         });
@@ -281,10 +279,9 @@ namespace Core
 					break;
 
 				case ScreenType.News:
-                    if (subModule != null)
                         MainApp.NewsService.GetNews((result, error) =>
                         {
-                            var model = result.FirstOrDefault(e => e.Id == subModule.Value);
+                            var model = result.FirstOrDefault(e => e.Id == subModule);
 
                             callback?.Invoke(new NotificationEventArgs(module, notification, model, notification.Title, notification.Message));
                         });

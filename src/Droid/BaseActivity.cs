@@ -98,6 +98,16 @@ namespace Droid
 			MainApp.Instance.NewsService.GetNotificationsNr((count, error) => Badge.Count = count);
 		}
 
+		/// <summary>
+		/// A screen brought back to the front (by the menu, from a screen above it) reloads as if it
+		/// had been left through the menu itself.
+		/// </summary>
+		protected override void OnNewIntent(Intent intent)
+		{
+			base.OnNewIntent(intent);
+			OnLeaveActivity();
+		}
+
 		protected override void OnPause()
 		{
 			MainApp.Instance.NotificationManager.OnNotification -= OnNotification;

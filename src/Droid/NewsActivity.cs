@@ -132,11 +132,11 @@ namespace Droid {
                 case Type.NOTIFICATIONS:
                     Toast.MakeText(this, "Item selected : " + e.Position, ToastLength.Short).Show();
                     // The item is marked read here, in the stored notifications and on the server,
-                    // and the badge counts the unread ones left.
+                    // and the badge counts the stored unread ones left, also those this list misses.
                     listNotificationModel [e.Position].Read = true;
                     MainApp.Instance.NotificationManager.ReadNotification (new TalraFen.Api.Models.NotificationModel { Id = listNotificationModel [e.Position].Id });
 
-                    Badge.Count = listNotificationModel.Where (x => x.Read == false).Count ();
+                    MainApp.Instance.NewsService.GetNotificationsNr ((count, error) => Badge.Count = count);
 
                     ((NotificationAdapter)listNews.Adapter).NotifyDataSetChanged ();
                     break;

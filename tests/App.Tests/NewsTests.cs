@@ -44,6 +44,20 @@ namespace App.Tests
             Assert.Contains("opened: https://example.com/programma.pdf", phone.Screen());
         }
 
+        /// <summary>From news details the menu brings back the list screen below it, showing the downloads.</summary>
+        [Fact]
+        public void TheMenuShowsTheListOfItsEntryFromADetailsScreen()
+        {
+            var phone = OpenMenu("menuNews");
+            phone.Item("listView", 0);
+            phone.Tap("btnMenu");
+            phone.Tap("menuDownload");
+
+            Assert.Contains("TitleText TextView \"Download\"", phone.Screen());
+            Assert.Contains("\"Programma del congresso (PDF)\"", phone.Screen());
+            Assert.DoesNotContain("Aperte le iscrizioni", phone.Screen());
+        }
+
         /// <summary>The badge on the open menu (hidden at 0).</summary>
         static int Badge(Phone.Host phone)
         {
@@ -74,6 +88,23 @@ namespace App.Tests
             phone.Tap("btnMenu");
             phone.Tap("menuNotifications");
             Assert.Contains($"[{row}] \"Nuovo download\"", phone.Screen());
+        }
+
+        /// <summary>A push with no item counts at once; a tapped row leaves the badge at the stored unread ones, also those the list misses.</summary>
+        [Fact]
+        public void TheBadgeCountsTheStoredUnreadNotifications()
+        {
+            var phone = StartAtHome();
+            phone.Push(Push(9104, 1099, "Senza evento"));
+            phone.Tap("btnMenu");
+            phone.Tap("menuNotifications");
+            phone.Tap("btnMenu");
+            var unread = Badge(phone);
+
+            phone.Push(Push(9105, 1100, "Senza news"));
+            Assert.Equal(unread + 1, Badge(phone));
+            phone.Item("listView", ((ListView)phone.Find("listView")).Adapter.Count - 1);
+            Assert.Equal(unread, Badge(phone));
         }
 
         [Fact]
