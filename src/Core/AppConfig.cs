@@ -32,6 +32,8 @@ namespace Core
 
         private static Requests _requests;
 
+        private static object _requestsJson;
+
         private static AppConfigInternal _config;
 
         private static string ConfigPath = Constants.RootPath + "/appconfig.json";
@@ -78,9 +80,13 @@ namespace Core
             get
             {
                 var j = MainApp.Instance.ContentManager.ContentValues.FirstSetOfRequests;
-                // Stays null while no requests are loaded and is retried on the next read.
-                if (_requests == null && j != null)
+                // Stays null while no requests are loaded and is retried on the next read; parsed
+                // again once a newer set has been downloaded.
+                if ((_requests == null || j != _requestsJson) && j != null)
+                {
                     _requests = JsonConvert.DeserializeObject<Requests>(j.ToString());
+                    _requestsJson = j;
+                }
                 return _requests;
 
             }

@@ -221,6 +221,8 @@ namespace Droid
 			Button              butRight    = view.FindViewById<Button>(Resource.Id.butRigth);
 
 			txtTitle.Text = Core.Lang.Screens.TChat.PickCategory;
+			butLeft.Text  = TGeneral.Ok;
+			butRight.Text = TGeneral.Close;
 
 			int HEIGHT_ROWS = 6;
 			var categories = ChatManager.RequestCategorys.Select(e => e.Description).ToList();

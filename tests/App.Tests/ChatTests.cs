@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Android.Content;
 using Android.Host;
+using Core;
 using Core.Helper;
 using Core.ViewModels;
 using Xunit;
@@ -104,6 +106,27 @@ namespace App.Tests
 
             Assert.Contains("toast: \"Il messaggio è vuoto\"", phone.Screen());
             Assert.Equal(count, Server.Requests.Single(r => r.Id == 601).Messages.Count);
+        }
+
+        /// <summary>A slow requests download: the chats read before it lands give way to the new set once it has.</summary>
+        [Fact]
+        public void TheChatsFollowTheRequestsLastDownloaded()
+        {
+            Login(Mario);
+            var values = MainApp.Instance.ContentManager.ContentValues;
+            RunUntil(() => values.DownloadRR);
+            IEnumerable<int> Chats() => Call<IList<ChatModel>>(MainApp.Instance.ChatService.GetChats).Result.Select(c => c.RequestId);
+
+            // The Backend answers the download only once the lock is released.
+            lock (Server.SyncRoot)
+            {
+                Server.Requests.Add(new Backend.ChatRequest { Id = 690, UserId = 1, Date = DateTime.Now, Lang = "it", CategoryId = 501, Type = "request", Status = "rr_open", Title = "Parcheggio" });
+                MainApp.Instance.ContentService.InitChat();
+                Assert.DoesNotContain(690, Chats());
+            }
+            RunUntil(() => values.DownloadRR);
+
+            Assert.Contains(690, Chats());
         }
 
         /// <summary>As EventDetailsActivity opens it for an event without a chat, once a category is chosen.</summary>
