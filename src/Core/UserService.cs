@@ -125,15 +125,18 @@ namespace Core
         }
 
         /// <summary>
-        /// An empty password falls back to the one kept at login, so the update keeps the current
-        /// password.
+        /// An empty password falls back to the one kept at login or at the last update, so the
+        /// update keeps the current password.
         /// </summary>
         public void Update(ServiceCallback<bool> callback)
         {
             if(string.IsNullOrEmpty(CurrentUser.Password))
                 this.CurrentUser.Password = Models.UserCredential.Password;
+            var password = CurrentUser.Password;
             _customUser.UpdateUser(CurrentUser,(result,error) =>
             {
+                if (result && error == null)
+                    Models.UserCredential.Password = password;
                 callback?.Invoke(result, GetError(error));
             });
         }

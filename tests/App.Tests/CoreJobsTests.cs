@@ -94,13 +94,36 @@ namespace App.Tests
             Assert.False(Call<bool>(cb => App.UserService.RecoverPassword("nessuno@example.com", cb)).Result);
         }
 
+        /// <summary>Subscribing twice leaves the connections to the server free for the next call.</summary>
         [Fact]
-        public void SubscribeToAnEvent()
+        public void SubscribeToEvents()
         {
             Login(Mario);
 
-            Assert.True(Call<bool>(cb => App.EventAndSpeakersService.SubscribeEvent(2001, cb)).Result);
+            for (var i = 0; i < 2; i++)
+                Assert.True(Call<bool>(cb => App.EventAndSpeakersService.SubscribeEvent(2001, cb)).Result);
             Assert.Contains(Server.Subscriptions, s => s.Event == 2001 && s.User == 1);
+            Assert.True(Call<bool>(cb => App.UserService.RecoverPassword("mario.rossi@example.com", cb)).Result);
+        }
+
+        [Fact]
+        public void AProfileSaveWithoutPasswordKeepsTheOneTheUserNowHas()
+        {
+            Login(Mario);
+            try
+            {
+                App.UserService.CurrentUser.Password = "nuova1";
+                Assert.True(Call<bool>(App.UserService.Update).Result);
+                App.UserService.CurrentUser.Password = "";
+                Assert.True(Call<bool>(App.UserService.Update).Result);
+
+                Assert.Equal("nuova1", Server.FindUser(1).Password);
+            }
+            finally
+            {
+                lock (Server.SyncRoot)
+                    Server.FindUser(1).Password = "password1";
+            }
         }
 
         [Fact]

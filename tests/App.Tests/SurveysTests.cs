@@ -74,7 +74,7 @@ namespace App.Tests
 
             var screen = phone.Screen();
             Assert.Contains("MessageAlert TextView \"Durata della relazione?\"", screen);
-            Assert.Contains("PlotView bars: Rispondi 3=50, Rispondi 2=50, Rispondi 1=0", screen);
+            Assert.Contains("PlotView bars: Risposta 3=50, Risposta 2=50, Risposta 1=0", screen);
         }
     }
 }

@@ -54,6 +54,7 @@ namespace TalraFen.Api.WebService
                     return;
                 }
 
+                response.Close();
                 callback?.Invoke(true, null);
             },json);
         }
