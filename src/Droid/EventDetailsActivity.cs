@@ -57,6 +57,12 @@ namespace Droid
 			var butSpeakers  = FindViewById<Button>(Resource.Id.btnEventSpeakers);
 			var butSurvey    = FindViewById<Button>(Resource.Id.btnEventSurvey);
 			var butChat      = FindViewById<Button>(Resource.Id.btnEventChat);
+			var txtBodyTitle = FindViewById<TextView>(Resource.Id.txtEventBodyTitle);
+			var txtBodyText  = FindViewById<TextView>(Resource.Id.txtEventBodyText);
+			var txtCredits   = FindViewById<TextView>(Resource.Id.txtEventCredits);
+			var lyPartner    = FindViewById<LinearLayout>(Resource.Id.lyEventPartner);
+			var txtPartner   = FindViewById<TextView>(Resource.Id.txtEventPartner);
+			var imgPartner   = FindViewById<ImageView>(Resource.Id.imgEventPartner);
 
 			tvTitle.Text      = TEventDetails.Title;
 			txtTitle.Text     = item.Title;
@@ -68,6 +74,9 @@ namespace Droid
 			butSpeakers.Text  = TEventDetails.Speakers;
 			butSurvey.Text    = TEventDetails.Survey;
 			butChat.Text      = TEventDetails.Chat;
+			txtBodyTitle.Text = item.BodyTitle;
+			txtBodyText.Text  = item.BodyText;
+			txtCredits.Text   = TEventDetails.Credits + ": " + item.NrCredits;
 
 			tvTitle.Typeface      = Font.HelveticaBdCn;
 			txtTitle.Typeface     = Font.HelveticaBdCn;
@@ -79,6 +88,10 @@ namespace Droid
 			butSpeakers.Typeface  = Font.HelveticaBdCn;
 			butSurvey.Typeface    = Font.HelveticaBdCn;
 			butChat.Typeface      = Font.HelveticaBdCn;
+			txtBodyTitle.Typeface = Font.HelveticaBdCn;
+			txtBodyText.Typeface  = Font.HelveticaCn;
+			txtCredits.Typeface   = Font.HelveticaCn;
+			txtPartner.Typeface   = Font.HelveticaCn;
 
 			// The list has already put the '#' in front of the category colour.
 			FindViewById<LinearLayout>(Resource.Id.lyColor).SetBackgroundColor(Color.ParseColor(item.EventCategory.Color));
@@ -86,6 +99,15 @@ namespace Droid
 
 			// The note button shows only when there is a note.
 			imgNote.Visibility = string.IsNullOrEmpty(item.Note) ? ViewStates.Gone : ViewStates.Visible;
+			// Credits and partner show only when the event has them.
+			txtCredits.Visibility = item.NrCredits > 0 ? ViewStates.Visible : ViewStates.Gone;
+			lyPartner.Visibility  = item.EventPartener != null ? ViewStates.Visible : ViewStates.Gone;
+			if (item.EventPartener != null)
+			{
+				txtPartner.Text = TEventDetails.Collaboration + " " + item.EventPartener.Description;
+				if (item.EventPartener.ImageList.Count > 0)
+					imgPartner.LoadWithPicassoRounded(item.EventPartener.ImageList[0], IntExtenstion.DpToPixel(ROUND_CORNERS_LOGO));
+			}
 
 			txtLink.OnTouch(LinkOnClick);
 			txtAddress.OnTouch(AddressOnClick);

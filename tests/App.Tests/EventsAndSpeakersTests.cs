@@ -28,6 +28,9 @@ namespace App.Tests
             Assert.Contains("txtEventTitle TextView \"Congresso Nazionale 2025\"", screen);
             Assert.Contains("\"12/6/2025 09:00 - 13/6/2025 18:00\"", screen);
             Assert.Contains("evento.png", screen);
+            Assert.Contains("txtEventBodyTitle TextView \"Programma\"\n  txtEventBodyText TextView \"Due giornate di relazioni e confronto.\"", screen);
+            Assert.Contains("txtEventCredits TextView \"Crediti: 8\"", screen);
+            Assert.Contains("txtEventPartner TextView \"In collaborazione con Fondazione Salute\"\n    imgEventPartner ImageView img:", screen);
             phone.Tap("txtEventLink");
             Assert.Contains("opened: https://example.com/congresso", phone.Screen());
 
@@ -36,6 +39,8 @@ namespace App.Tests
             phone.Back();
             phone.Item("listView", 1);
             Assert.Contains("txtEventTitle TextView \"Workshop di primavera\"", phone.Screen());
+            Assert.DoesNotContain("txtEventCredits", phone.Screen());
+            Assert.DoesNotContain("lyEventPartner", phone.Screen());
             Assert.Empty(phone.Errors);
         }
 

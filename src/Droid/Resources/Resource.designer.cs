@@ -178,6 +178,12 @@ namespace Droid
 			public const int lyEventPages = 0x7f060504;
 			public const int txtEventAddress = 0x7f060505;
 			public const int txtEventLink = 0x7f060506;
+			public const int txtEventBodyTitle = 0x7f060507;
+			public const int txtEventBodyText = 0x7f060508;
+			public const int txtEventCredits = 0x7f060509;
+			public const int lyEventPartner = 0x7f06050a;
+			public const int txtEventPartner = 0x7f06050b;
+			public const int imgEventPartner = 0x7f06050c;
 			public const int viewPager = 0x7f060600;
 			public const int lyPageCount = 0x7f060601;
 			public const int txtCountdown = 0x7f060602;
