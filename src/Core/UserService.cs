@@ -135,7 +135,7 @@ namespace Core
             var password = CurrentUser.Password;
             _customUser.UpdateUser(CurrentUser,(result,error) =>
             {
-                if (result && error == null)
+                if (result)
                     Models.UserCredential.Password = password;
                 callback?.Invoke(result, GetError(error));
             });
