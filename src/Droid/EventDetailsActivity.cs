@@ -201,8 +201,8 @@ namespace Droid
 
 		void AddressOnClick()
 		{
-			// Street, city and region are joined into one map query.
-			string url = "http://maps.google.co.in/maps?q=" + item.Street + ", " + item.City + ", " + item.Region;
+			// Street, city and region are joined into one map query, escaped as a whole.
+			string url = "http://maps.google.co.in/maps?q=" + Uri.EscapeDataString(item.Street + ", " + item.City + ", " + item.Region);
 			var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
 			this.StartActivity(intent);
 		}

@@ -1,4 +1,5 @@
 using Android.Views;
+using Android.Widget;
 using Xunit;
 using static App.Tests.TestApp;
 
@@ -33,6 +34,9 @@ namespace App.Tests
             Assert.Contains("txtEventPartner TextView \"In collaborazione con Fondazione Salute\"\n    imgEventPartner ImageView img:", screen);
             phone.Tap("txtEventLink");
             Assert.Contains("opened: https://example.com/congresso", phone.Screen());
+            phone.Back();
+            phone.Tap("txtEventAddress");
+            Assert.Contains("opened: http://maps.google.co.in/maps?q=Via%20dei%20Congressi%2C%20Roma%2C%20RM", phone.Screen());
 
             // The list stores each chosen event under the same key: the second one must show.
             phone.Back();
@@ -71,6 +75,25 @@ namespace App.Tests
             ((ViewGroup)phone.Find("lyIndex")).GetChildAt(11).PerformClick();
             phone.RunUntilIdle();
             Assert.Contains("listSpeakers ListView 2 rows (scrolled to 1)", phone.Screen());
+        }
+
+        [Fact]
+        public void SpeakersSearchFiltersAtOnceAndStaysAfterAReload()
+        {
+            var phone = Open("menuSpeakers");
+            // Typing filters on the main thread, before the host runs anything else.
+            ((EditText)phone.Find("editSearch")).Text = "BIAN";
+            Assert.Equal(1, ((ListView)phone.Find("listSpeakers")).Adapter.Count);
+
+            // Back from another screen of the menu, the speakers load again under the same search.
+            phone.Tap("btnMenu");
+            phone.Tap("menuEvents");
+            phone.Tap("btnMenu");
+            phone.Tap("menuSpeakers");
+            ((ViewGroup)phone.Find("lyIndex")).GetChildAt(11).PerformClick();
+            phone.RunUntilIdle();
+            Assert.Contains("listSpeakers ListView 1 rows (scrolled to 0)", phone.Screen());
+            Assert.Empty(phone.Errors);
         }
 
         [Fact]

@@ -119,6 +119,9 @@ namespace Droid.Activitys
 
 			adapter             = new SpeakersAdapter(this, afterOrder);
 			listSpeakers.Adapter = adapter;
+			// The search text typed before the speakers loaded, or kept from before a reload,
+			// filters them now.
+			adapter.Update(FindViewById<EditText>(Resource.Id.editSearch).Text);
 			// Built from the sorted list; the first row for each letter becomes that letter's jump
 			// target.
 			GetIndexList(adapter.List);
@@ -144,8 +147,12 @@ namespace Droid.Activitys
 
 		void UpDateLists(string text)
 		{
-			// Filtering runs on a pool thread; the adapter posts its redraw back to the UI thread.
-			ThreadPool.QueueUserWorkItem((state) =>  {
+			// Filtering runs on the UI thread, where the list view reads the adapter and the index;
+			// text typed before the speakers have loaded is applied by OnCallBack.
+			RunOnUiThread(() =>  {
+				if (adapter == null)
+					return;
+
 				adapter.Update(text);
 				// Rebuilt from the filtered list, so index taps jump within the current search
 				// result.
@@ -163,8 +170,8 @@ namespace Droid.Activitys
 			mapIndex = new Dictionary<String, int>();
 			for (int i = 0; i < listString.Count; i++)
 			{
-				String speaker = listString[i].Name;
-				String ch = speaker.First().ToString();
+				String speaker = listString[i].Name.TrimStart();
+				String ch = speaker.FirstOrDefault().ToString();
 
 				// Only the first row per letter is kept, so a tap lands on the start of that
 				// letter's run.
@@ -204,8 +211,8 @@ namespace Droid.Activitys
 		public void onClick(object sender, EventArgs e)
 		{
 			var textviw = ((AutoResizeTextView)sender);
-			// Letters absent from the map are ignored.
-			if (mapIndex.ContainsKey(textviw.Text))
+			// Letters absent from the map are ignored, and all of them while no speakers are loaded.
+			if (mapIndex != null && mapIndex.ContainsKey(textviw.Text))
 			{
 				listSpeakers.SetSelection(mapIndex[textviw.Text]);
 			}

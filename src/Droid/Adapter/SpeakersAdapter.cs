@@ -38,22 +38,23 @@ namespace Droid.Adapter
         {
             if (string.IsNullOrEmpty(query))
             {
-                List = fullList;
-                // May be called from a pool thread, so the change notice is posted to the UI
-                // thread.
+                // May be called from a pool thread, so the rows change on the UI thread, together
+                // with the change notice.
                 activity.RunOnUiThread(() =>
                 {
+                    List = fullList;
                     this.NotifyDataSetChanged();
                 });
                 return;
             }
 
 
-            List = fullList.Where((SpeakerModel speaker) =>
+            List<SpeakerModel> found = fullList.Where((SpeakerModel speaker) =>
                          speaker.Name.ToLower().Contains(query.ToLower())).ToList();
 
             activity.RunOnUiThread(() =>
             {
+                List = found;
                 this.NotifyDataSetChanged();
             });
         }
