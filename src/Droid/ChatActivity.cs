@@ -126,16 +126,18 @@ namespace Droid
 			LoadingView.HideLoadingView(this);
 			if (this.HasNetError(error)) 
 			return;
-			// The placeholder is hidden only when chats arrived; it stays visible on an empty
+			// The placeholder is hidden only when chats arrived; it shows again on an empty
 			// result.
 			if (result != null && result.Count > 0)
 				txtPlaceholder.Visibility = Android.Views.ViewStates.Gone;
+			else
+				txtPlaceholder.Visibility = Android.Views.ViewStates.Visible;
 			// Every reload resets the filter label to the first state, matching the fresh
 			// unfiltered adapter.
 			editSearch.Text  = TChat.DropDownState[0];
 
-			// Copies the result so the adapter owns its own list.
-			listChatModel         = new List<ChatModel>(result);
+			// Copies the result so the adapter owns its own list; a null result gives an empty one.
+			listChatModel         = new List<ChatModel>(result ?? new List<ChatModel>());
 			adapter               = new ChatAdapter(this, listChatModel);
 			listChat.Adapter      = adapter;
 		}

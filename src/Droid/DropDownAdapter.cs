@@ -54,7 +54,10 @@ public class DropDownAdapter : BaseAdapter{
             fullList = listItems;
         }
 
+        string touched = selected >= 0 ? listItems[selected] : null;
         listItems = fullList.Where((s) => s.ToLower().Contains(query.ToLower())).ToList();
+        // The highlight follows the touched entry to its new row, or goes when the query hides it.
+        selected = listItems.IndexOf(touched);
 
         this.NotifyDataSetChanged();
 
@@ -119,8 +122,8 @@ public class DropDownAdapter : BaseAdapter{
                     if (NewSelected != null)
                         NewSelected();
 
-                    // This is a position in the filtered list, so after a new query the same index
-                    // can point at a different string.
+                    // This is a position in the filtered list; Update moves it with the touched
+                    // string when a new query changes the list.
                     selected = viewHolder.Position;
 
                     var bgColor = new Color(ContextCompat.GetColor(Android.App.Application.Context, Resource.Color.bgLightGray));
@@ -157,8 +160,8 @@ public class DropDownAdapter : BaseAdapter{
     }
 
     /// <summary>
-    /// Sets only the colours; the bold typeface set on touch is not restored here for recycled
-    /// rows.
+    /// Sets the colours and the typeface, so a recycled row shows the highlight of the position it
+    /// shows now.
     /// </summary>
     void ColorViews(ViewHolder viewHolder)
     {
@@ -177,6 +180,7 @@ public class DropDownAdapter : BaseAdapter{
 
         viewHolder.LyLine.SetBackgroundColor(bgColor);
         viewHolder.TxtField.SetTextColor(textColor);
+        viewHolder.TxtField.Typeface = selected != viewHolder.Position ? Font.HelveticaCn : Font.HelveticaBdCn;
     }
 
     public override int Count

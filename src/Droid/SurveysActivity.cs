@@ -25,6 +25,7 @@ namespace Droid {
     public class SurveysActivity : BaseActivity {
         private ListView _listView;
         private SurveysAdapter _adapter;
+        private DateTime? _date;
 
         protected override void OnCreate(Bundle savedInstanceState) {
             base.OnCreate(savedInstanceState);
@@ -47,8 +48,8 @@ namespace Droid {
             tvTitle.Typeface = Font.HelveticaBdCn;
             editSearch.Typeface = Font.HelveticaCn;
 
-            // Edits made before the backend answers are not applied, because _adapter is still
-            // null then.
+            // Edits made before the backend answers wait for it: OnCallBack applies the search
+            // text then.
             editSearch.TextChanged += (object sender, TextChangedEventArgs e) => {
                 if (_adapter != null)
                     _adapter.Update(editSearch.Text);
@@ -60,11 +61,12 @@ namespace Droid {
             var dropDown = new DropDownDatePieckerView(this);
             imgFilter.OnTouch(() => {
                 dropDown.Show(rlSearch, selectedDate, date => {
-                    // Same rule as the text filter: a date picked before loading finishes has no
-                    // effect on the list.
+                    // Same rule as the text filter: a date picked before loading finishes is
+                    // applied by OnCallBack.
                     if (_adapter != null)
                         _adapter.Update(date);
                     selectedDate = date;
+                    _date = date;
                 }, true);
             });
 
@@ -107,6 +109,9 @@ namespace Droid {
                 return;
 
             _adapter = new SurveysAdapter(new List<SurveyModel>(surveyList), this);
+            // A reload keeps the filters still chosen on the screen.
+            _adapter.Update(FindViewById<EditText>(Resource.Id.editSearch).Text);
+            _adapter.Update(_date);
             _listView.Adapter = _adapter;
         }
 
