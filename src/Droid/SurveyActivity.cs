@@ -310,6 +310,7 @@ namespace Droid
 							txtTitle.SetBackgroundResource(Resource.Drawable.my_selected_round);
 						};
 
+						var context = _adapter.context;
 						// Disabled first so a second touch cannot send the same answer twice while
 						// the request runs.
 						lyCheck.OnTouch(() => {
@@ -321,8 +322,16 @@ namespace Droid
 								System.Threading.ThreadPool.QueueUserWorkItem((object state) => {
 									var q = _adapter.surveyManager[_page];
 									_adapter.surveyManager.Send(q, (bool result, NetError error) => {
-										// The answer is locked whatever the result of the send.
-										context.RunOnUiThread(() => IsAnswered());
+										// The answer is locked once it is saved; after a failed send the error
+										// shows and the confirm control is enabled again for another try.
+										context.RunOnUiThread(() => {
+											if (result)
+												IsAnswered();
+											else {
+												BaseActivity.ShowNetError(context, error);
+												lyCheck.Enabled = _adapter.surveyManager.IsActive;
+											}
+										});
 
 									});
 									LoadingView.HideLoadingView (context);
@@ -420,7 +429,7 @@ namespace Droid
 				};
 			}
 
-			static Activity context;
+			Activity context;
 			readonly SurveyManager surveyManager;
 			bool _isActive;
 			int done;

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Net;
 using Xunit;
 using static App.Tests.TestApp;
 
@@ -61,6 +62,33 @@ namespace App.Tests
             Assert.Equal(before[30101][2] + 1, Server.CountAnswers(301)[30101][2]);
             Assert.Equal(before[30102][0] + 1, Server.CountAnswers(301)[30102][0]);
             Assert.Empty(phone.Errors);
+            File.Delete(saved);
+        }
+
+        [Fact]
+        public void AFailedSendLeavesTheAnswerOpenForAnotherTry()
+        {
+            var saved = Path.Combine(Home, "survey2001_-1_301.bin");
+            File.Delete(saved);
+            var before = Server.CountAnswers(301)[30101][3];
+            var phone = OpenSurveys();
+            phone.Item("listView", 1);
+            phone.Item("radiogroup", 3);
+            // The Backend is down for the send: another server in its place answers 500.
+            Server.Stop();
+            var down = new HttpListener();
+            down.Prefixes.Add(Server.BaseUrl);
+            down.Start();
+            down.GetContextAsync().ContinueWith(t => { t.Result.Response.StatusCode = 500; t.Result.Response.Close(); });
+            try { phone.Tap("lyCheck"); }
+            finally { down.Close(); Server.Start(); }
+
+            var screen = phone.Screen();
+            Assert.Contains("toast: \"Si è verificato un errore", screen);
+            Assert.Contains("Scarsa\" [x]\n", screen);
+            phone.Tap("lyCheck");
+            Assert.Contains("Scarsa\" [x] [disabled]", phone.Screen());
+            Assert.Equal(before + 1, Server.CountAnswers(301)[30101][3]);
             File.Delete(saved);
         }
 
