@@ -57,8 +57,8 @@ namespace Droid
             // taken from the memory cache.
             if (args.ForceLoad)
                 rc.SkipMemoryCache();
-            // Resizing runs only when a max width is given; a max height alone is ignored.
-            if (args.MaxWidth > 0)
+            // Resizing runs when a max width or a max height is given.
+            if (args.MaxWidth > 0 || args.MaxHeight > 0)
                 rc.Transform(new ResizeTransformation(args.MaxWidth, args.MaxHeight));
             if(args.Circle)
                 rc.Transform(new CircleTransform());
@@ -161,15 +161,11 @@ namespace Droid
                     newWidth = maxW;
                     // Height follows the width ratio, e.g. 2000x1000 with maxW 500 gives 500x250.
                     newHeight = maxW * source.Height / source.Width;
-                    // Overwriting the limits changes this instance, so later images loaded with it
-                    // use the shrunk sizes.
-                    maxW = newWidth;
-                    maxH = newHeight;
                 }
 
                 // Applied after the width step, so an image still too tall is scaled again from
                 // the source ratio.
-                if (maxH > 0 && source.Height > maxH)
+                if (maxH > 0 && (newHeight != 0 ? newHeight : source.Height) > maxH)
                 {
                     newWidth  = maxH * source.Width / source.Height;
                     newHeight = maxH;
@@ -188,7 +184,7 @@ namespace Droid
                 return result;
             }
 
-            public string Key { get { return "Resize"; } }
+            public string Key { get { return "Resize" + maxW + "x" + maxH; } }
         }
 
         private class CircleTransform : Java.Lang.Object, ITransformation
@@ -203,8 +199,8 @@ namespace Droid
                 var height = source.Height;
 
                 // The square side is 10 px smaller than the shorter edge, trimming a 5 px border;
-                // e.g. 200x300 gives a 190 px square at (5, 55).
-                var size = (int)Math.Min(width, height) - 10;
+                // e.g. 200x300 gives a 190 px square at (5, 55). It is at least 1 px.
+                var size = Math.Max((int)Math.Min(width, height) - 10, 1);
                 var x = (width - size) / 2;
                 var y = (height - size) / 2;
 
@@ -214,8 +210,8 @@ namespace Droid
                     source.Recycle();
                 }
 
-                // Reads the config from the recycled source bitmap.
-                var bitmap = Bitmap.CreateBitmap(size, size, source.GetConfig());
+                // Reads the config from the squared bitmap, which is not recycled yet.
+                var bitmap = Bitmap.CreateBitmap(size, size, squaredBitmap.GetConfig());
                 var canvas = new Canvas(bitmap);
                 var paint = new Paint();
                 var shader = new BitmapShader(squaredBitmap, Shader.TileMode.Clamp, Shader.TileMode.Clamp); paint.SetShader(shader);
@@ -245,7 +241,7 @@ namespace Droid
                 this.color = color;
             }
 
-            public string Key { get { return "rounded"; } }
+            public string Key { get { return "rounded" + radius + "_" + margin + "_" + color.ToArgb(); } }
 
             public Bitmap Transform(Bitmap source)
             {
@@ -257,8 +253,7 @@ namespace Droid
                 // The rounded image is inset by the margin on every side, leaving room for the
                 // border.
                 canvas.DrawRoundRect(new RectF(margin, margin, source.Width - margin, source.Height - margin), radius, radius, paint);
-                // The source is recycled here, yet its width and height are still read for the
-                // border below.
+                // The source is recycled here, so the border below takes its size from the output.
                 if (source != output)
                     source.Recycle();
                 var paint2 = new Paint();
@@ -268,7 +263,7 @@ namespace Droid
                 // The border stroke is as wide as the margin, centred on the same rounded
                 // rectangle.
                 paint2.StrokeWidth = margin;
-                canvas.DrawRoundRect(new RectF(margin, margin, source.Width - margin, source.Height - margin), radius, radius, paint2);
+                canvas.DrawRoundRect(new RectF(margin, margin, output.Width - margin, output.Height - margin), radius, radius, paint2);
                 return output;
             }
         }

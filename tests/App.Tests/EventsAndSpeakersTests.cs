@@ -1,4 +1,9 @@
+using System.IO;
+using Android.App;
+using Android.Graphics.Drawables;
 using Android.Views;
+using Android.Widget;
+using Droid;
 using Xunit;
 using static App.Tests.TestApp;
 
@@ -42,6 +47,19 @@ namespace App.Tests
             Assert.DoesNotContain("txtEventCredits", phone.Screen());
             Assert.DoesNotContain("lyEventPartner", phone.Screen());
             Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
+        public void AnImageLoadedWithAMaxWidthAndHeightFitsBoth()
+        {
+            StartPhone();
+            var img = new ImageView(Application.Context);
+            // The 128x64 event picture.
+            img.LoadWithPicasso(Path.Combine(Home, "data", "images", "evento.png"), 64, 16);
+            RunUntil(() => img.Drawable != null);
+
+            var bitmap = ((BitmapDrawable)img.Drawable).Bitmap;
+            Assert.Equal((32, 16), (bitmap.Width, bitmap.Height));
         }
 
         [Fact]
