@@ -73,6 +73,7 @@ namespace Droid
                 if (view.LayoutParameters != null)
                 {
                     view.LayoutParameters.Height = newH;
+                    view.RequestLayout();
                 }
             };
         }
