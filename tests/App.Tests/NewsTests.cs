@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Android.Widget;
@@ -105,6 +106,37 @@ namespace App.Tests
             Assert.Equal(unread + 1, Badge(phone));
             phone.Item("listView", ((ListView)phone.Find("listView")).Adapter.Count - 1);
             Assert.Equal(unread, Badge(phone));
+        }
+
+        /// <summary>A push of module 1 that names no chat request is kept as a notification, acknowledged.</summary>
+        [Fact]
+        public void APushOfModuleOneWithoutARequestIsListed()
+        {
+            var phone = StartAtHome();
+            phone.Push(Push(9106, 1, "Senza richiesta"));
+            phone.Tap("btnMenu");
+            phone.Tap("menuNotifications");
+
+            Assert.NotNull(Server.Notifications[9106].DateDelivered);
+            Assert.Contains("\"Senza richiesta\" | \"Testo\"", phone.Screen());
+        }
+
+        /// <summary>Once every stored notification is removed, the saved file holds none either.</summary>
+        [Fact]
+        public void RemovingEveryNotificationEmptiesTheSavedFile()
+        {
+            Login(Mario);
+            var store = TalraFen.ContentManager.NotificationManager.Instance;
+            // A read that meets the save still writing counts as nothing saved yet.
+            string Saved() { try { return File.ReadAllText(Path.Combine(Home, "notification.json")); } catch (IOException) { return ""; } }
+            store.Add(new TalraFen.Api.Models.NotificationModel { Id = 9107, Title = "Da togliere" });
+            store.Save();
+            RunUntil(() => Saved().Contains("Da togliere"));
+
+            foreach (var notification in store.AllNotifications) store.Remove(notification);
+            store.Save();
+
+            RunUntil(() => Saved() == "[]");
         }
 
         [Fact]

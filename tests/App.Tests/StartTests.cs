@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 using static App.Tests.TestApp;
 
@@ -26,6 +27,28 @@ namespace App.Tests
             var screen = phone.Screen();
             Assert.Contains("== LoginActivity ==", screen);
             Assert.Contains("toast: \"Si è verificato un errore", screen);
+        }
+
+        /// <summary>A server that can't be reached: the login and the content download report it, and the connectivity
+        /// check after the download's last try keeps off the main thread.</summary>
+        [Fact]
+        public void AnUnreachableServerIsReportedWithoutHoldingTheMainThread()
+        {
+            const string down = "http://127.0.0.1:1/";
+            TalraFen.Api.WebService.ServiceError loginError = null, contentError = null;
+            new TalraFen.Api.WebService.UserService(99, down).Login(new TalraFen.Api.Models.UserModel { Email = "mario.rossi@example.com", Password = "password1" }, (ok, error) => loginError = error);
+            new TalraFen.Api.WebService.ContentService(down, 99, 1).GetContent((content, error) => contentError = error);
+            var last = DateTime.UtcNow;
+            var longest = TimeSpan.Zero;
+
+            RunUntil(() =>
+            {
+                var now = DateTime.UtcNow;
+                if (now - last > longest) longest = now - last;
+                last = now;
+                return loginError != null && contentError != null;
+            });
+            Assert.True(longest < TimeSpan.FromSeconds(1), "the main thread was held for " + longest);
         }
 
         [Fact]

@@ -52,15 +52,19 @@ namespace TalraFen.ContentManager
         {
             // Contains uses NotificationModel's equality, which is reference equality unless the
             // model overrides it.
-            if (!_notifications.Contains(item))
+            lock (_notifications)
             {
-                _notifications.Add(item);
+                if (!_notifications.Contains(item))
+                {
+                    _notifications.Add(item);
+                }
             }
         }
 
         public void Remove(NotificationModel item)
         {
-            _notifications.Remove(item);
+            lock (_notifications)
+                _notifications.Remove(item);
         }
 
         public void Ack(NotificationModel item)
@@ -84,15 +88,15 @@ namespace TalraFen.ContentManager
 
         public void Save()
         {
-            // With an empty list nothing is written, so removing every notification leaves the old
-            // file in place.
-            if (_notifications.Count == 0) return;
-
-            // Save on background thread
+            // Save on background thread; an empty list is written too, so removed notifications
+            // stay removed. Saves take turns with Add and Remove.
             ThreadPool.QueueUserWorkItem((_) =>
             {
-                var json = _notifications.ToJSON();
-                File.WriteAllText(JsonPath, json);
+                lock (_notifications)
+                {
+                    var json = _notifications.ToJSON();
+                    File.WriteAllText(JsonPath, json);
+                }
             });
         }
 

@@ -174,9 +174,9 @@ namespace TalraFen.Api.Notifications
 			if (result == null)
 				return;
 
-			// Any model whose ModuleId is 1 counts as chat, including a non-chat payload that has
-			// module 1, in which case SubModuleId can be null and .Value throws.
-			if (result.ModuleId == ChatModule)
+			// A model whose ModuleId is 1 counts as chat when it has a sub-module id (the request);
+			// without one it is raised as a message.
+			if (result.ModuleId == ChatModule && result.SubModuleId.HasValue)
 				OnChat?.Invoke(this, new ChatNotificationEventArgs(result.SubModuleId.Value, result.Message));
 			else
 				OnMessage?.Invoke(this, new MessageEventArgs(result, true));

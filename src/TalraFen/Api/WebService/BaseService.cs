@@ -73,9 +73,20 @@ namespace TalraFen.Api.WebService
 				HttpWebResponse resp; 
 
 				// The body is written once, before the loop, so a retry reuses the request that
-				// already carries it.
+				// already carries it. Writing it connects, so a failure here is reported as the
+				// loop reports one it does not retry.
 				if(!string.IsNullOrWhiteSpace(bodyContent))
-					httpRequest.SetBody(bodyContent);
+				{
+					try
+					{
+						httpRequest.SetBody(bodyContent);
+					}
+					catch(Exception ex)
+					{
+						CheckForInternet(callback, ex);
+						return;
+					}
+				}
 
 				while(true)
 				{
@@ -96,17 +107,20 @@ namespace TalraFen.Api.WebService
 						}
 
 						// With the default Trys of 3, the third retryable failure ends the loop,
-						// so there are at most three attempts and no pause between them.
+						// so there are at most three attempts, SleepBetweenFails apart.
 						trys++;
 
 						if(trys == Trys)
 						{
 							// Once the attempts run out, the error is marked as a server failure
-							// and carries the result of a fresh connectivity check.
-							InvokeOnMainThread(() => callback?.Invoke(null, CheckIfHaveInternet()));
+							// and carries the result of a fresh connectivity check, made here on
+							// the worker as it blocks.
+							var error = CheckIfHaveInternet();
+							InvokeOnMainThread(() => callback?.Invoke(null, error));
 							break;
 						}
 
+						Thread.Sleep(SleepBetweenFails);
 					}
 					catch(Exception ex)
 					{

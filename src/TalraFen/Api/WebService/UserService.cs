@@ -45,7 +45,7 @@ namespace TalraFen.Api.WebService
 
                 if (!loginOutput.success) 
                 {
-                    callback?.Invoke(false, new ServiceError(new Exception(loginOutput.data.ToString())));
+                    callback?.Invoke(false, new ServiceError(new Exception(loginOutput.data?.ToString())));
                     return;
                 }
 
