@@ -145,18 +145,19 @@ namespace App.Tests
             Assert.Equal(new[] { 30201, 30202 }, answers.Select(a => a.Id).OrderBy(i => i));
         }
 
+        /// <summary>Quotes and backslashes in the texts reach the server as typed.</summary>
         [Fact]
         public void NewChatRequestReplyAndMessages()
         {
             Login(Mario);
             var category = new RequestCategory { Id = 501, Description = "Informazioni" };
 
-            var id = Call<int>(cb => App.ChatService.SendRequestMsg(-1, 2001, new MessageToSend { Text = "Domanda", Images = new TalraFen.ContentManager.Models.ImageInfo[0] }, category, cb)).Result;
-            Call<int>(cb => App.ChatService.SendRequestMsg(id, 2001, new MessageToSend { Text = "Seguito", Images = new TalraFen.ContentManager.Models.ImageInfo[0] }, category, cb));
+            var id = Call<int>(cb => App.ChatService.SendRequestMsg(-1, 2001, new MessageToSend { Text = "Domanda sul \"badge\"", Images = new TalraFen.ContentManager.Models.ImageInfo[0] }, category, cb)).Result;
+            Call<int>(cb => App.ChatService.SendRequestMsg(id, 2001, new MessageToSend { Text = "Seguito in C:\\badge", Images = new TalraFen.ContentManager.Models.ImageInfo[0] }, category, cb));
             var messages = Call<IList<TalraFen.ContentManager.Models.Request>>(cb => App.ChatService.GetRequestMsgs(id, 0, cb)).Result;
 
             Assert.Equal(1, Server.Requests.Single(r => r.Id == id).UserId);
-            Assert.Equal(new[] { "Domanda", "Seguito" }, messages.Select(m => m.Msg));
+            Assert.Equal(new[] { "Domanda sul \"badge\"", "Seguito in C:\\badge" }, messages.Select(m => m.Msg));
         }
     }
 }

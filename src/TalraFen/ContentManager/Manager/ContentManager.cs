@@ -687,7 +687,7 @@ namespace TalraFen.ContentManager.Manager
         {
             try 
             {
-                if (!String.IsNullOrEmpty(contentValues.UserId))
+                if (!String.IsNullOrEmpty(ContentValues.UserId))
                 {
                     JObject jsonUserData = WebService.getUser(contentValues.UserId);
                     if (jsonUserData != null && this.contentValues.UserInfoJsonObject != null && jsonUserData["salesAgent"].ToString().ToLower().Equals("true"))
@@ -709,7 +709,7 @@ namespace TalraFen.ContentManager.Manager
         {
             try 
             {
-                if (!String.IsNullOrEmpty(contentValues.UserId))
+                if (!String.IsNullOrEmpty(ContentValues.UserId))
                 {
                     JObject jsonUserData = WebService.getUser(contentValues.UserId);
                     if (jsonUserData != null && this.contentValues.UserInfoJsonObject != null)
@@ -741,7 +741,7 @@ namespace TalraFen.ContentManager.Manager
         {
             try
             {
-                if (contentValues.UpdateID != String.Empty)
+                if (!String.IsNullOrEmpty(ContentValues.UpdateID))
                 {
                     //Construct the update url
                     string jsonRequestData = "{\"lastUpdate\":" + this.contentValues.UpdateID + "}";
@@ -1130,6 +1130,7 @@ namespace TalraFen.ContentManager.Manager
                 if (!string.IsNullOrEmpty(picturesModulePath) && imagesToDownload != null && imagesToDownload.Count > 0)
                 {
                     ManualResetEvent resetEvent = new ManualResetEvent(false);
+                    Exception downloadError = null;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(
                         state =>
                         {
@@ -1145,15 +1146,19 @@ namespace TalraFen.ContentManager.Manager
                                         Utils.downloadFileFromWeb(picServiceUrl, picturesModulePath + "/" + img.ImageName);
                                     }
                                 }
-                                catch (Exception)
+                                catch (Exception exc)
                                 {
+                                    // Thrown again on the waiting thread, where the caller can handle it.
+                                    downloadError = exc;
                                     resetEvent.Set();
-                                    throw;
+                                    return;
                                 }
                             }
                             resetEvent.Set();
                         }));
                     resetEvent.WaitOne();
+                    if (downloadError != null)
+                        throw downloadError;
                 }
 
                 //Process images that need to remove
@@ -1857,6 +1862,7 @@ namespace TalraFen.ContentManager.Manager
                 if (!string.IsNullOrEmpty(picturesModulePath) && imagesToDownload != null && imagesToDownload.Count > 0)
                 {
                     ManualResetEvent resetEvent = new ManualResetEvent(false);
+                    Exception downloadError = null;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(
                         state =>
                         {
@@ -1872,15 +1878,19 @@ namespace TalraFen.ContentManager.Manager
                                         Utils.downloadFileFromWeb(picServiceUrl, picturesModulePath + "/" + img.ImageName);
                                     }
                                 }
-                                catch (Exception)
+                                catch (Exception exc)
                                 {
+                                    // Thrown again on the waiting thread, where the caller can handle it.
+                                    downloadError = exc;
                                     resetEvent.Set();
-                                    throw;
+                                    return;
                                 }
                             }
                             resetEvent.Set();
                         }));
                     resetEvent.WaitOne();
+                    if (downloadError != null)
+                        throw downloadError;
                 }
 
                 //Process images that need to remove
@@ -2361,6 +2371,7 @@ namespace TalraFen.ContentManager.Manager
 
                                             //Download the image on a worker thread and wait for it
                                             ManualResetEvent resetEvent = new ManualResetEvent(false);
+                                            Exception downloadError = null;
                                             ThreadPool.QueueUserWorkItem(new WaitCallback(
                                                 state =>
                                                 {
@@ -2383,11 +2394,14 @@ namespace TalraFen.ContentManager.Manager
                                                     }
                                                     catch (Exception exc)
                                                     {
+                                                        // Thrown again on the waiting thread, where the caller can handle it.
+                                                        downloadError = exc;
                                                         resetEvent.Set();
-                                                        throw exc;
                                                     }
                                                 }));
                                             resetEvent.WaitOne();
+                                            if (downloadError != null)
+                                                throw downloadError;
                                             Console.WriteLine(" ");
                                         }
                                     }
@@ -2421,6 +2435,7 @@ namespace TalraFen.ContentManager.Manager
                                             Console.WriteLine(Constants.PAGE_MODULE_IMG_PATH + "/" + imageName);
                                             //Download the image on a worker thread and wait for it
                                             ManualResetEvent resetEvent = new ManualResetEvent(false);
+                                            Exception downloadError = null;
                                             ThreadPool.QueueUserWorkItem(new WaitCallback(
                                                 state =>
                                                 {
@@ -2443,11 +2458,14 @@ namespace TalraFen.ContentManager.Manager
                                                     }
                                                     catch (Exception exc)
                                                     {
+                                                        // Thrown again on the waiting thread, where the caller can handle it.
+                                                        downloadError = exc;
                                                         resetEvent.Set();
-                                                        throw exc;
                                                     }
                                                 }));
                                             resetEvent.WaitOne();
+                                            if (downloadError != null)
+                                                throw downloadError;
                                             Console.WriteLine(" ");
                                         }
                                     }
@@ -2481,6 +2499,7 @@ namespace TalraFen.ContentManager.Manager
 
                                             //Download the image on a worker thread and wait for it
                                             ManualResetEvent resetEvent = new ManualResetEvent(false);
+                                            Exception downloadError = null;
                                             ThreadPool.QueueUserWorkItem(new WaitCallback(
                                                 state =>
                                                 {
@@ -2503,11 +2522,14 @@ namespace TalraFen.ContentManager.Manager
                                                     }
                                                     catch (Exception exc)
                                                     {
+                                                        // Thrown again on the waiting thread, where the caller can handle it.
+                                                        downloadError = exc;
                                                         resetEvent.Set();
-                                                        throw exc;
                                                     }
                                                 }));
                                             resetEvent.WaitOne();
+                                            if (downloadError != null)
+                                                throw downloadError;
                                             Console.WriteLine(" ");
                                         }
                                     }
@@ -2536,6 +2558,7 @@ namespace TalraFen.ContentManager.Manager
 
                                                         //Download the image on a worker thread and wait for it
                                                         ManualResetEvent resetEvent = new ManualResetEvent(false);
+                                                        Exception downloadError = null;
                                                         ThreadPool.QueueUserWorkItem(new WaitCallback(
                                                             state =>
                                                             {
@@ -2558,11 +2581,14 @@ namespace TalraFen.ContentManager.Manager
                                                                 }
                                                                 catch (Exception exc)
                                                                 {
+                                                                    // Thrown again on the waiting thread, where the caller can handle it.
+                                                                    downloadError = exc;
                                                                     resetEvent.Set();
-                                                                    throw exc;
                                                                 }
                                                             }));
                                                         resetEvent.WaitOne();
+                                                        if (downloadError != null)
+                                                            throw downloadError;
                                                         Console.WriteLine(" ");
                                                     }
                                                 }
@@ -2604,6 +2630,7 @@ namespace TalraFen.ContentManager.Manager
 
                                                         //Download the image on a worker thread and wait for it
                                                         ManualResetEvent resetEvent = new ManualResetEvent(false);
+                                                        Exception downloadError = null;
                                                         ThreadPool.QueueUserWorkItem(new WaitCallback(
                                                             state =>
                                                             {
@@ -2626,11 +2653,14 @@ namespace TalraFen.ContentManager.Manager
                                                                 }
                                                                 catch (Exception exc)
                                                                 {
+                                                                    // Thrown again on the waiting thread, where the caller can handle it.
+                                                                    downloadError = exc;
                                                                     resetEvent.Set();
-                                                                    throw exc;
                                                                 }
                                                             }));
                                                         resetEvent.WaitOne();
+                                                        if (downloadError != null)
+                                                            throw downloadError;
                                                         Console.WriteLine(" ");
                                                     }
                                                 }
@@ -2668,6 +2698,7 @@ namespace TalraFen.ContentManager.Manager
 
                                                 //Download the image on a worker thread and wait for it
                                                 ManualResetEvent resetEvent = new ManualResetEvent(false);
+                                                Exception downloadError = null;
                                                 ThreadPool.QueueUserWorkItem(new WaitCallback(
                                                     state =>
                                                     {
@@ -2690,11 +2721,14 @@ namespace TalraFen.ContentManager.Manager
                                                         }
                                                         catch (Exception exc)
                                                         {
+                                                            // Thrown again on the waiting thread, where the caller can handle it.
+                                                            downloadError = exc;
                                                             resetEvent.Set();
-                                                            throw exc;
                                                         }
                                                     }));
                                                 resetEvent.WaitOne();
+                                                if (downloadError != null)
+                                                    throw downloadError;
                                                 Console.WriteLine(" ");
                                             }
                                         }
@@ -2730,6 +2764,7 @@ namespace TalraFen.ContentManager.Manager
 
                                                 //Download the image on a worker thread and wait for it
                                                 ManualResetEvent resetEvent = new ManualResetEvent(false);
+                                                Exception downloadError = null;
                                                 ThreadPool.QueueUserWorkItem(new WaitCallback(
                                                     state =>
                                                     {
@@ -2752,11 +2787,14 @@ namespace TalraFen.ContentManager.Manager
                                                         }
                                                         catch (Exception exc)
                                                         {
+                                                            // Thrown again on the waiting thread, where the caller can handle it.
+                                                            downloadError = exc;
                                                             resetEvent.Set();
-                                                            throw exc;
                                                         }
                                                     }));
                                                 resetEvent.WaitOne();
+                                                if (downloadError != null)
+                                                    throw downloadError;
                                                 Console.WriteLine(" ");
                                             }
                                         }
@@ -2790,6 +2828,7 @@ namespace TalraFen.ContentManager.Manager
 
                                             //Download the image on a worker thread and wait for it
                                             ManualResetEvent resetEvent = new ManualResetEvent(false);
+                                            Exception downloadError = null;
                                             ThreadPool.QueueUserWorkItem(new WaitCallback(
                                                 state =>
                                                 {
@@ -2812,11 +2851,14 @@ namespace TalraFen.ContentManager.Manager
                                                     }
                                                     catch (Exception exc)
                                                     {
+                                                        // Thrown again on the waiting thread, where the caller can handle it.
+                                                        downloadError = exc;
                                                         resetEvent.Set();
-                                                        throw exc;
                                                     }
                                                 }));
                                             resetEvent.WaitOne();
+                                            if (downloadError != null)
+                                                throw downloadError;
                                             Console.WriteLine(" ");
                                         }
                                     }
@@ -2840,6 +2882,7 @@ namespace TalraFen.ContentManager.Manager
                 {
                     //If we finalized everything we move the update files to default ones
                     this.ContentValues.JsonObject = null;
+                    System.IO.File.Delete(Constants.APP_CONTENT_JSON_FILE);
                     System.IO.File.Move(Constants.APP_CONTENT_JSON_FILE_BACK_UP, Constants.APP_CONTENT_JSON_FILE);
                 }
 
@@ -2847,6 +2890,7 @@ namespace TalraFen.ContentManager.Manager
                 {
                     //If we finalized everything we move the update files to default ones
                     this.ContentValues.ClientSettingsJsonObject = null;
+                    System.IO.File.Delete(Constants.CLIENT_DATA_JSON_FILE);
                     System.IO.File.Move(Constants.CLIENT_DATA_JSON_FILE_BACK_UP, Constants.CLIENT_DATA_JSON_FILE);
                 }
 
@@ -3090,6 +3134,7 @@ namespace TalraFen.ContentManager.Manager
                 if (imagesToDownload != null && imagesToDownload.Count > 0)
                 {
                     ManualResetEvent resetEvent = new ManualResetEvent(false);
+                    Exception downloadError = null;
                     ThreadPool.QueueUserWorkItem(new WaitCallback(
                         state =>
                     {
@@ -3109,13 +3154,17 @@ namespace TalraFen.ContentManager.Manager
                             }
                             catch (Exception exc)
                             {
+                                // Thrown again on the waiting thread, where the caller can handle it.
+                                downloadError = exc;
                                 resetEvent.Set();
-                                throw exc;
+                                return;
                             }
                         }
                         resetEvent.Set();
                     }));
                     resetEvent.WaitOne();
+                    if (downloadError != null)
+                        throw downloadError;
                 }
 
                 //Process images that need to remove
@@ -3648,13 +3697,13 @@ namespace TalraFen.ContentManager.Manager
                         cmt.UserName = post["user"].Value<string>();
 
                         cmt.DataAdded = new Comment.DataAdd();
-                        cmt.DataAdded.Date = DateTime.ParseExact(post["dateAdded"]["date"].ToString(), "yyyy-MM-dd HH:mm:ss",
+                        cmt.DataAdded.Date = DateTime.ParseExact(post["dateAdded"]["date"].ToString(), "yyyy-MM-dd HH:mm:ss.ffffff",
                                                                                 CultureInfo.InvariantCulture);
                         cmt.DataAdded.Timezone_Type = post["dateAdded"]["timezone_type"].Value<string>();
                         cmt.DataAdded.Timezone = post["dateAdded"]["timezone"].Value<string>();
 
                         cmt.DataEdited = new Comment.DataEdit();
-                        cmt.DataEdited.Date = DateTime.ParseExact(post["dateEdited"]["date"].ToString(), "yyyy-MM-dd HH:mm:ss",
+                        cmt.DataEdited.Date = DateTime.ParseExact(post["dateEdited"]["date"].ToString(), "yyyy-MM-dd HH:mm:ss.ffffff",
                                                                                 CultureInfo.InvariantCulture);
                         cmt.DataEdited.Timezone_Type = post["dateEdited"]["timezone_type"].Value<string>();
                         cmt.DataEdited.Timezone = post["dateEdited"]["timezone"].Value<string>();
@@ -3683,7 +3732,7 @@ namespace TalraFen.ContentManager.Manager
             {
                 string jsonData = "{" + "\"item_id\":"+ itemId + "," +
                                     "\"module_type\":\"" + Utils.getDescription<ModuleType>(moduleType) + "\"," +
-                                    "\"comment\":\"" + comment + "\"}";
+                                    "\"comment\":" + JsonConvert.ToString(comment) + "}";
 
                 JObject jObject = WebService.addItemPost(this.ContentValues.UserId, jsonData);
 
@@ -3917,7 +3966,7 @@ namespace TalraFen.ContentManager.Manager
                                      "\"category\":\"" + categoryId + "\"," +
                                      "\"title\":\"" + categoryTitle + "\"," +
                                      "\"module\":\"" + moduleId + "\"," +
-                                     "\"description\":\"" + description + "\"," +
+                                     "\"description\":" + JsonConvert.ToString(description) + "," +
                                      "\"module_link_id\":\"" + requestModuleId + "\",\"gps\":\"" + gps + "\"," +
                                      "\"images\":{";
 
@@ -3967,7 +4016,7 @@ namespace TalraFen.ContentManager.Manager
             try
             {
                 string jsonData = "{\"request_report_id\":\"" + requedReportId + "\"," +
-                                     "\"description\":\"" + message.Replace("\n", "\\n") + "\"," +
+                                     "\"description\":" + JsonConvert.ToString(message) + "," +
                                      "\"gps\":\"" + gps + "\"," +
                     "\"images\":{";
 
