@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Threading;
 using Core.BackendModels;
@@ -104,10 +105,20 @@ namespace Core
 
         private static void Save()
         {
-            // Writes on a background thread so setting UserId does not block the caller.
+            // Writes on a background thread so setting UserId does not block the caller; one write
+            // at a time, so a clash cannot delete the file, and a failed write does not end the app.
             ThreadPool.QueueUserWorkItem(_ =>
             {
-                _config.WriteToBinaryFile(ConfigPath);
+                lock (_config)
+                {
+                    try
+                    {
+                        _config.WriteToBinaryFile(ConfigPath);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
             });
         }
     }

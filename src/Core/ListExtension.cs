@@ -32,10 +32,11 @@ namespace Core
             if (dest.Count == 0)
                 return;
 
-            // Two items are always swapped, so a pair never keeps its order.
+            // Two items are swapped half of the time.
             if (dest.Count == 2)
             {
-                Swap(dest, 0, 1);
+                if (RandomLazy.Value.Next(2) == 1)
+                    Swap(dest, 0, 1);
                 return;
             }
 

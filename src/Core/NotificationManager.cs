@@ -268,8 +268,8 @@ namespace Core
 
 				case ScreenType.Chat:
 					// Raises OnNotification directly instead of the callback and passes no
-					// notification model.
-					MainApp.ChatService.GetChats(-1, subModule.Value, (result, error) =>
+					// notification model; a push that names no request matches no chat.
+					MainApp.ChatService.GetChats(-1, subModule ?? -1, (result, error) =>
 					{
 						if (error != null)
 							return;

@@ -57,6 +57,10 @@ namespace Core
             // Subscribed after the QuestionsLeft assignment above, so only later completions mark
             // the survey done.
             Done += () => { _survey.IsDone = true;this.IsActive = false;};
+            // Added once here, not at each Start; Done is read when the countdown ends, so
+            // handlers added after Start run too.
+            Done += () => _timer?.Dispose();
+            CountdownEnd += () => Done?.Invoke();
 
             this.IsActive &= !_survey.IsDone;
 
@@ -172,12 +176,6 @@ namespace Core
                 // every second coundown left!
                 MainApp.MainThreadHandler(() => Countdown?.Invoke(timeLeft));
             },null,0,1000);
-
-
-            // Each Start that gets this far adds these handlers again, so Done is not
-            // deduplicated.
-            Done += () => _timer?.Dispose();
-            CountdownEnd += Done;
         }
 
         /// <summary>
@@ -345,8 +343,8 @@ namespace Core
                          (answer.Answer4 ?? 0) +
                          (answer.Answer5 ?? 0);
             // Dividing by sum/100 turns counts into percentages, for example counts 1 and 3 give
-            // sum 0.04 and bars of 25 and 75.
-            sum = sum / 100;
+            // sum 0.04 and bars of 25 and 75; with no answers at all the bars stay at 0.
+            sum = Math.Max(sum, 1) / 100;
           
             var items = new List<BarItem>();
 

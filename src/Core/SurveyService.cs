@@ -25,9 +25,8 @@ namespace Core
         private IList<Survey> _backendSurveys;
         private IList<Speech> _backendSpeechs;
         /// <summary>
-        /// Position in PossibleAnswers to the answer key sent. Indexes above 4 throw
-        /// KeyNotFoundException. Since empty answers are skipped in Convert, position 1 maps to
-        /// "answer2" even when answer2 was empty.
+        /// Position among answer1 to answer5 to the answer key sent. Indexes above 4 throw
+        /// KeyNotFoundException.
         /// </summary>
         Dictionary<int, string> AnswerMap = new Dictionary<int, string>()
         {
@@ -127,7 +126,7 @@ namespace Core
                 surveyInput.Items.Add(new Item()
                 {
                     Id = q.Id,
-                    Answer = AnswerMap[q.SelectedAnswer]
+                    Answer = AnswerMap[AnswerPosition(survey.Id, q)]
                 });
             }
             // No questions means nothing is posted, and the result is reported as success.
@@ -152,6 +151,20 @@ namespace Core
                 // here.
                 callback?.Invoke(output.success, null);
             }, json);
+        }
+
+        /// <summary>
+        /// Convert leaves empty answers out of PossibleAnswers, so the answer picked there is found
+        /// again among answer1 to answer5: with answer2 empty, the second one shown is answer3. A
+        /// question no longer in the content keeps its position.
+        /// </summary>
+        private int AnswerPosition(int surveyId, QuestionModel question)
+        {
+            var item = BackendSurveys.FirstOrDefault(e => e.Id == surveyId)?.Items.FirstOrDefault(e => e.Id == question.Id);
+            if (item == null)
+                return question.SelectedAnswer;
+            var answers = new[] { item.Answer1, item.Answer2, item.Answer3, item.Answer4, item.Answer5 };
+            return Enumerable.Range(0, answers.Length).Where(i => !String.IsNullOrEmpty(answers[i])).ElementAt(question.SelectedAnswer);
         }
 
         /// <summary>

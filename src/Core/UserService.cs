@@ -110,9 +110,10 @@ namespace Core
                 UserId = id;
                 AppConfig.UserId = id;
                 MainApp.Instance.ContentManager.ContentValues.UserId = UserId.ToString();
-                // Without getContent the callback is never invoked on success.
                 if (getContent)
                     InitializeContent(callback);
+                else
+                    callback?.Invoke(true, null);
             });
         }
 
@@ -145,6 +146,7 @@ namespace Core
         {
             foreach (var action in _actionAfterLogin)
                 action?.Invoke();
+            _actionAfterLogin.Clear();
         }
 
         /// <summary>
@@ -165,7 +167,7 @@ namespace Core
                     if (err == null && error == null)
                         callback?.Invoke(true, null);
                     else
-                        callback?.Invoke(error != null, err ?? error);
+                        callback?.Invoke(false, err ?? error);
                     return;
                 }
                 err = error;
@@ -180,7 +182,7 @@ namespace Core
                     // the new model.
                     result.Password = this.CurrentUser.Password;
                     CurrentUser = result;
-                    // Queued actions run on every successful fetch and the list is never cleared.
+                    // Queued actions run once, on the first successful fetch after they were queued.
                     DoAllActions();
                 }
                 if (gotContent)
@@ -188,7 +190,7 @@ namespace Core
                     if (err == null && error == null)
                         callback?.Invoke(true, null);
                     else
-                        callback?.Invoke(error != null, err ?? ConvertHelper.ServiceErrorConvert(error));
+                        callback?.Invoke(false, err ?? ConvertHelper.ServiceErrorConvert(error));
                     return;
                 }
                 err = GetError(error);

@@ -1,8 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Core;
 using Core.BackendModels;
+using Core.Utils;
 using Core.ViewModels;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -157,6 +160,207 @@ namespace App.Tests
 
             Assert.Equal(1, Server.Requests.Single(r => r.Id == id).UserId);
             Assert.Equal(new[] { "Domanda", "Seguito" }, messages.Select(m => m.Msg));
+        }
+
+        static JObject SampleContent() => (JObject)JObject.Parse(File.ReadAllText(Path.Combine(Home, "data", "sample.json")))["content"];
+
+        static JToken Module(JObject content, string type) => content["client_modules"].First(m => (string)m["type"] == type);
+
+        /// <summary>Runs the checks on the given content, then puts the sample content back.</summary>
+        static void WithContent(JObject content, Action checks)
+        {
+            App.ContentManager.ContentValues.JsonObject = content;
+            App.Reset();
+            try { checks(); }
+            finally
+            {
+                App.ContentManager.ContentValues.JsonObject = SampleContent();
+                App.Reset();
+            }
+        }
+
+        /// <summary>An event without start date, a category without logo and a type without banner, a speech without date.</summary>
+        [Fact]
+        public void EventsAndSpeechesWithMissingDatesAndImagesStillLoad()
+        {
+            var content = SampleContent();
+            var fields = Module(content, "events")["fields_content"];
+            fields["it"]["events"][0]["eventStart"] = null;
+            fields["categories"][0]["logo"] = new JArray();
+            fields["types"][0]["banner"] = new JArray();
+            fields["speeches"][0]["speechDate"] = null;
+
+            WithContent(content, () =>
+            {
+                var events = Call<EventModel[]>(App.EventAndSpeakersService.GetEvents).Result;
+                var speeches = Call<EventSpeakerModel[]>(cb => App.EventAndSpeakersService.GetEventSpeakers(2001, cb)).Result;
+
+                Assert.Equal(new[] { 2002, 2001 }, events.Select(e => e.Id));
+                Assert.Null(events[1].EventCategory.Logo);
+                Assert.Equal(new[] { "Relazione di apertura", "Nuove linee guida" }, speeches.Select(s => s.TitleSpeech));
+            });
+        }
+
+        /// <summary>Without the home module the home fails each time it is read, not only the first.</summary>
+        [Fact]
+        public void HomeWithoutItsModuleFailsEachRead()
+        {
+            var content = SampleContent();
+            Module(content, "home-page").Remove();
+
+            WithContent(content, () =>
+            {
+                Assert.ThrowsAny<Exception>(() => App.ContentService.HomeModel);
+                Assert.ThrowsAny<Exception>(() => App.ContentService.HomeModel);
+            });
+        }
+
+        [Fact]
+        public void ChatsAreListedWithoutTheEventsModule()
+        {
+            Login(Mario);
+            RunUntil(() => AppConfig.Requests?.Request?.Count > 0);
+            var content = SampleContent();
+            Module(content, "events").Remove();
+
+            WithContent(content, () =>
+            {
+                var chats = Call<IList<ChatModel>>(App.ChatService.GetChats).Result;
+
+                Assert.Contains(chats, c => c.RequestId == 601 && c.Title == null);
+            });
+        }
+
+        /// <summary>An empty first answer is not offered: the first option shown is answer2.</summary>
+        [Fact]
+        public void SurveyAnswerIsTheOptionPickedWhenAnEarlierOneIsEmpty()
+        {
+            Login(Mario);
+            var content = SampleContent();
+            var item = Module(content, "events")["fields_content"]["surveys"].First(s => (int)s["id"] == 301)["items"].First(i => (int)i["id"] == 30102);
+            item["answer1"] = "";
+            foreach (var file in Directory.GetFiles(Home, "survey*_301.bin")) File.Delete(file);
+
+            WithContent(content, () =>
+            {
+                var survey = Call<SurveyModel[]>(App.EventAndSpeakersService.GetSurveys).Result.First(s => s.Id == 301);
+                var question = survey.Questions.Single(q => q.Id == 30102);
+                question.SelectedAnswer = 0;
+
+                Assert.Equal(new[] { "No" }, question.PossibleAnswers);
+                Assert.True(Call<bool>(cb => new SurveyManager(survey).Send(question, cb)).Result);
+                lock (Server.SyncRoot)
+                    Assert.Equal("answer2", Server.SurveyAnswers.Single(a => a.User == 1 && a.Survey == 301 && a.Question == 30102).Answer);
+            });
+        }
+
+        /// <summary>Done comes once when the countdown ends, also to a handler added after a second Start.</summary>
+        [Fact]
+        public void CountdownEndRaisesDoneOnceAfterARestart()
+        {
+            Login(Mario);
+            var survey = new SurveyModel { Id = 301, SurveyOwner = new SurveyOwner(), Countdown = TimeSpan.FromSeconds(1) };
+            survey.Questions.Add(new QuestionModel { Id = 1, PossibleAnswers = new List<string> { "Sì" } });
+            var manager = new SurveyManager(survey);
+            manager.Start();
+            manager.Stop();
+            manager.Start();
+            var done = 0;
+            manager.Done += () => done++;
+
+            RunUntil(() => done > 0, 10);
+            Assert.Equal(1, done);
+        }
+
+        /// <summary>
+        /// Login reports (true, no error) without content, and false when the profile and the content then fail,
+        /// whichever answer comes last (the server's answer to the other is held back).
+        /// </summary>
+        [Fact]
+        public void LoginReportsItsOutcome()
+        {
+            var (ok, error) = Call<bool>(cb => App.UserService.Login(Mario, false, cb, false));
+            Assert.True(ok);
+            Assert.Null(error);
+
+            var mario = Server.FindUser(1);
+            foreach (var last in new[] { "/modules/", "/api/user/" })
+            {
+                Server.Log = new LineWriter(line =>
+                {
+                    if (line.Contains("login-user")) lock (Server.SyncRoot) mario.Id = 9999;
+                    if (line.Contains(last)) System.Threading.Thread.Sleep(1000);
+                });
+                try
+                {
+                    (ok, error) = Call<bool>(cb => App.UserService.Login(Mario, false, cb));
+                    Assert.False(ok);
+                    Assert.NotNull(error);
+                }
+                finally
+                {
+                    Server.Log = null;
+                    lock (Server.SyncRoot) mario.Id = 1;
+                }
+            }
+        }
+
+        class LineWriter : TextWriter
+        {
+            readonly Action<string> _line;
+            public LineWriter(Action<string> line) { _line = line; }
+            public override Encoding Encoding => Encoding.UTF8;
+            public override void WriteLine(string value) => _line(value);
+        }
+
+        [Fact]
+        public void ShuffleLeavesAPairInEitherOrder()
+        {
+            var orders = new HashSet<string>();
+            for (var i = 0; i < 64; i++)
+            {
+                var pair = new List<int> { 1, 2 };
+                pair.Shuffle();
+                orders.Add(string.Join(",", pair));
+            }
+
+            Assert.Equal(2, orders.Count);
+        }
+
+        /// <summary>A chat notification that names no request is raised all the same.</summary>
+        [Fact]
+        public void ChatNotificationWithoutItsRequest()
+        {
+            Login(Mario);
+            NotificationEventArgs raised = null;
+            EventHandler<NotificationEventArgs> handler = (sender, e) => raised = e;
+            App.NotificationManager.OnNotification += handler;
+            try
+            {
+                App.NotificationManager.GetEventForNotification(new TalraFen.Api.Models.NotificationModel { ModuleId = (int)ScreenType.Chat }, null);
+            }
+            finally
+            {
+                App.NotificationManager.OnNotification -= handler;
+            }
+
+            Assert.Equal(ScreenType.Chat, raised.ForScreen);
+        }
+
+        /// <summary>Urls ending in the same file name keep apart; a failed download is dropped.</summary>
+        [Fact]
+        public void DownloadsKeepEachUrlApartAndDropAFailedOne()
+        {
+            IList<string> Download(string url)
+            {
+                IList<string> files = null;
+                DownloadManager.DownloadFiles(new[] { url }, f => files = f);
+                RunUntil(() => files != null);
+                return files;
+            }
+
+            Assert.Single(Download(Server.BaseUrl + "resources/images/evento.png"));
+            Assert.Empty(Download(Server.BaseUrl + "resources/missing/evento.png"));
         }
     }
 }

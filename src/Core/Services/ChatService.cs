@@ -73,9 +73,8 @@ namespace Core.Services
                 return;
             }
 
-            // FirstOrDefault here is dereferenced directly, so this line assumes an "events"
-            // client module is present.
-            IList<Event> cacheContent = AppConfig.Content.ClientModules.FirstOrDefault(e => e.Type == "events").FieldsContent.GetCurrentLanguage().Events;
+            // Null when the content has no "events" client module; the chats then have no event.
+            IList<Event> cacheContent = AppConfig.Content.ClientModules.FirstOrDefault(e => e.Type == "events")?.FieldsContent.GetCurrentLanguage().Events;
 
             foreach (Request rReq in cache)
             {

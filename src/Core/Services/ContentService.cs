@@ -16,7 +16,7 @@ namespace Core.Services
 
         /// <summary>
         /// Built once and cached until Reset is called; throws if client module 1098 is missing
-        /// from the content.
+        /// from the content, and is cached only once built in full.
         /// </summary>
         public HomeViewModel HomeModel
         {
@@ -25,19 +25,19 @@ namespace Core.Services
                 if (_homeModel != null)
                     return _homeModel;
 
-                _homeModel = new HomeViewModel();
+                var homeModel = new HomeViewModel();
 
                 ClientModule homeClientModule = AppConfig.Content.ClientModules.FirstOrDefault(e => e.Id == 1098);
                 Language curLanguage = homeClientModule.FieldsContent.GetCurrentLanguage();
 
-                _homeModel.Title = curLanguage.CenterTextFirst;
-                _homeModel.TitleColorHex = curLanguage.CenterTextFirstColor;
-                _homeModel.Description = curLanguage.CenterTextSecond;
-                _homeModel.DescriptionColorHex = curLanguage.CenterTextSecondColor;
-                _homeModel.Event = MainApp.Instance.EventAndSpeakersService.GetEvent(curLanguage.Event);
-                _homeModel.Images = ConvertHelper.ImagesConvert(curLanguage.Images).ToList();
+                homeModel.Title = curLanguage.CenterTextFirst;
+                homeModel.TitleColorHex = curLanguage.CenterTextFirstColor;
+                homeModel.Description = curLanguage.CenterTextSecond;
+                homeModel.DescriptionColorHex = curLanguage.CenterTextSecondColor;
+                homeModel.Event = MainApp.Instance.EventAndSpeakersService.GetEvent(curLanguage.Event);
+                homeModel.Images = ConvertHelper.ImagesConvert(curLanguage.Images).ToList();
 
-                return _homeModel;
+                return _homeModel = homeModel;
             }
         }
 
@@ -76,13 +76,15 @@ namespace Core.Services
                     MainApp.Instance.Reset();
 
                     InitChat();
-
-                    callBack?.Invoke(true, null);
                 }
                 catch (Exception e)
                 {
-                    throw e;
+                    // Content that cannot be read or a reset that fails is reported as a failure.
+                    callBack?.Invoke(false, new Net.NetError(e, true));
+                    return;
                 }
+
+                callBack?.Invoke(true, null);
             });
         }
 

@@ -232,7 +232,7 @@ namespace Core.Services
 			}
 
 			if (eventList != null)
-				eventList = eventList.OrderByDescending(evnt => evnt.StartDate.Date).ToList();
+				eventList = eventList.OrderByDescending(evnt => evnt.StartDate?.Date).ToList();
 			callback(eventList.ToArray(), null);
 		}
 
@@ -252,9 +252,9 @@ namespace Core.Services
 				eventItem.Id = item.Id;
 				eventItem.Color = item.Color;
 				eventItem.Description = item.Description;
-				// Each category keeps only the first converted logo image. An empty logo list
-				// makes the index fail.
-				eventItem.Logo = ConvertHelper.ImagesConvert(item.Logo)[0];
+				// Each category keeps only the first converted logo image, none when the list is
+				// empty.
+				eventItem.Logo = ConvertHelper.ImagesConvert(item.Logo).FirstOrDefault();
 				list.Add(eventItem);
 			}
 			return list;
@@ -274,9 +274,9 @@ namespace Core.Services
 				var eventItem = new EventTypesModel();
 				eventItem.Id = item.Id;
 				eventItem.Description = item.Description;
-				// Each type keeps only the first converted banner image. An empty banner list
-				// makes the index fail.
-				eventItem.Banner = ConvertHelper.ImagesConvert(item.Banner)[0];
+				// Each type keeps only the first converted banner image, none when the list is
+				// empty.
+				eventItem.Banner = ConvertHelper.ImagesConvert(item.Banner).FirstOrDefault();
 				list.Add(eventItem);
 			}
 			return list;
@@ -325,6 +325,9 @@ namespace Core.Services
 			foreach (var itemListSpeeches in eventSpeeches)
 			{
 				var speech = clientModule.FieldsContent.Speeches.FirstOrDefault(x => x.Id == itemListSpeeches);
+				// A speech id missing from the speeches is skipped.
+				if (speech == null)
+					continue;
 
 				var speaker = clientModule.FieldsContent.Speakers.FirstOrDefault(x => x.Id == speech.Speaker);
 
@@ -345,11 +348,11 @@ namespace Core.Services
 					Description = speech.Description
 				};
 				eventSpeakerModel.Survey = SurveyService.Convert(survey, surveyOwner);
-				eventSpeakerModel.NameSpeaker = speaker.Name;
+				eventSpeakerModel.NameSpeaker = speaker?.Name;
 				eventSpeakerModel.TitleSpeech = speech.Title;
 				eventSpeakerModel.TitleEvent = evnt.Title;
 				eventSpeakerModel.DescriptionSpeech = speech.Description;
-				var images = ConvertHelper.ImagesConvert(speaker.Images);
+				var images = ConvertHelper.ImagesConvert(speaker?.Images);
 				// Only the first speaker image is used; a speaker without images leaves
 				// ImageSpeaker unset.
 				if (images.Count > 0)
@@ -361,8 +364,9 @@ namespace Core.Services
 
 
 			}
-			// Speeches are sorted oldest first, the opposite of the event list order.
-			EventSpeakerModel[] dateSortedEventSpeakerModels = list.OrderBy(arg => arg.StartDate.Date).ToArray();
+			// Speeches are sorted oldest first, the opposite of the event list order; those without
+			// a date come first.
+			EventSpeakerModel[] dateSortedEventSpeakerModels = list.OrderBy(arg => arg.StartDate?.Date).ToArray();
 			callback.Invoke(dateSortedEventSpeakerModels, null);
 		}
 

@@ -102,9 +102,13 @@ namespace Core.Utils
 
                             dict.TryAdd(index, filePath);
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            throw ex;
+                            // A failed download leaves its slot empty, and it is dropped below.
+                        }
+                        finally
+                        {
+                            webClient.Dispose();
                         }
                     }
                 });
@@ -140,8 +144,8 @@ namespace Core.Utils
         #region Private methods 
 
         /// <summary>
-        /// Example: "a/my-pic.jpg" gives "my_pic" and returns its hash code plus ".jpg"; names
-        /// without extension get ".png".
+        /// Example: "a/my-pic.jpg" gives "my_pic" and returns it with the SHA-256 of the whole url
+        /// plus ".jpg"; names without extension get ".png".
         /// </summary>
         private static string DefaultUniqueIdenfierImpl(string fileName)
         {
@@ -156,9 +160,10 @@ namespace Core.Utils
 
             uiId = uiId.Replace('-', '_');
 
-            // Default is lazily hash code, but can change it by most secured local for specific use cases. 
-            //
-            return uiId.GetHashCode() + ext;
+            // The whole url's hash keeps apart urls that end in the same file name, and it is the
+            // same in every run.
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+                return uiId + "_" + BitConverter.ToString(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(fileName))).Replace("-", "") + ext;
         }
 
         #endregion

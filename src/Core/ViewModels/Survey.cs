@@ -48,15 +48,26 @@ namespace Core.ViewModels
             }
         }
 
+        private static readonly object SaveLock = new object();
+
         /// <summary>
-        /// Writes on a pool thread and returns immediately; a failed write deletes the file
-        /// silently.
+        /// Writes on a pool thread and returns immediately, one save at a time so that two saves
+        /// cannot clash; a failed write deletes the file silently.
         /// </summary>
         public static void SaveSurvey(SurveyModel survey)
         {
             ThreadPool.QueueUserWorkItem(_ =>
             {
-                survey.WriteToBinaryFile(SurveyPath(survey));
+                lock (SaveLock)
+                {
+                    try
+                    {
+                        survey.WriteToBinaryFile(SurveyPath(survey));
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
             });
         }
 
