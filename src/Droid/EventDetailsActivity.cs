@@ -66,7 +66,7 @@ namespace Droid
 
 			tvTitle.Text      = TEventDetails.Title;
 			txtTitle.Text     = item.Title;
-			txtDate.Text      = item.StartDate.Date.ToString("d/M/yyyy HH:mm", CultureInfo.InvariantCulture) + (item.EndDate != null ? " - " + item.EndDate.Date.ToString("d/M/yyyy HH:mm", CultureInfo.InvariantCulture) : string.Empty);
+			txtDate.Text      = (item.StartDate != null ? item.StartDate.Date.ToString("d/M/yyyy HH:mm", CultureInfo.InvariantCulture) : string.Empty) + (item.EndDate != null ? " - " + item.EndDate.Date.ToString("d/M/yyyy HH:mm", CultureInfo.InvariantCulture) : string.Empty);
 			txtLocation.Text  = item.Location;
 			txtAddress.Text   = item.Street + " " + item.Number + ", " + item.City;
 			txtLink.Text      = string.IsNullOrEmpty(item.UrlMask) ? item.UrlLink : item.UrlMask;

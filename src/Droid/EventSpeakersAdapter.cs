@@ -107,8 +107,8 @@ namespace Droid
 			viewholder.TxtName.Text = item.NameSpeaker;
 			viewholder.TxtEventTitle.Text = item.TitleEvent;
 			viewholder.TxtInterventionTitle.Text = item.TitleSpeech;
-            // Shows start time as HH:mm with leading zeros, e.g. 9:05.
-            viewholder.TxtHourStart.Text = item.StartDate.Date.Hour.ToString("00") + ":" + item.StartDate.Date.Minute.ToString("00");
+            // Shows start time as HH:mm with leading zeros, e.g. 9:05; none for a speech without a date.
+            viewholder.TxtHourStart.Text = item.StartDate != null ? item.StartDate.Date.Hour.ToString("00") + ":" + item.StartDate.Date.Minute.ToString("00") : string.Empty;
             // Texts are reset on every bind so recycled rows don't keep a previous item's values.
             viewholder.TxtHourStop.Text = string.Empty;
             viewholder.TxtDetails.Text = string.Empty;

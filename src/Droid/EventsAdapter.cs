@@ -119,9 +119,9 @@ namespace Droid
 			}
 						
 			// Shown as day / month with no zero padding, e.g. 5 / 3; the year goes on its own
-			// line.
-			holder.TxtDate.Text = item.StartDate.Date.Day.ToString() + " / " + item.StartDate.Date.Month.ToString();
-			holder.TxtYear.Text = item.StartDate.Date.Year.ToString();
+			// line. An event without a start date shows neither.
+			holder.TxtDate.Text = item.StartDate != null ? item.StartDate.Date.Day.ToString() + " / " + item.StartDate.Date.Month.ToString() : string.Empty;
+			holder.TxtYear.Text = item.StartDate != null ? item.StartDate.Date.Year.ToString() : string.Empty;
 			holder.TxtLocation.Text = item.City;
 			holder.TxtTitle.Text    = item.Title;
 			holder.TxtAddress.Text  = item.Location;

@@ -180,7 +180,8 @@ namespace App.Tests
             }
         }
 
-        /// <summary>An event without start date, a category without logo and a type without banner, a speech without date.</summary>
+        /// <summary>An event without start date, a category without logo and a type without banner, a speech without date: in the
+        /// services and on the screens.</summary>
         [Fact]
         public void EventsAndSpeechesWithMissingDatesAndImagesStillLoad()
         {
@@ -190,6 +191,7 @@ namespace App.Tests
             fields["categories"][0]["logo"] = new JArray();
             fields["types"][0]["banner"] = new JArray();
             fields["speeches"][0]["speechDate"] = null;
+            var phone = StartAtHome();
 
             WithContent(content, () =>
             {
@@ -199,6 +201,14 @@ namespace App.Tests
                 Assert.Equal(new[] { 2002, 2001 }, events.Select(e => e.Id));
                 Assert.Null(events[1].EventCategory.Logo);
                 Assert.Equal(new[] { "Relazione di apertura", "Nuove linee guida" }, speeches.Select(s => s.TitleSpeech));
+
+                // The screens show them too.
+                phone.Tap("btnMenu");
+                phone.Tap("menuEvents");
+                phone.Item("listView", 1);
+                phone.Tap("btnEventSpeakers");
+                Assert.Contains("\"Relazione di apertura\"", phone.Screen());
+                Assert.Empty(phone.Errors);
             });
         }
 

@@ -2949,9 +2949,9 @@ namespace TalraFen.ContentManager.Manager
                     ContentValues.DownloadRR = true;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                throw ex;
+                // A failed download leaves DownloadRR false; thrown on this thread it would end the app.
             }
         }
 
