@@ -268,13 +268,14 @@ namespace Core
 
 				case ScreenType.Chat:
 					// Raises OnNotification directly instead of the callback and passes no
-					// notification model; a push that names no request matches no chat.
+					// notification model; a push that names no request comes with no chat, so
+					// nothing opens, as for an event or news push without its item.
 					MainApp.ChatService.GetChats(-1, subModule ?? -1, (result, error) =>
 					{
 						if (error != null)
 							return;
 
-						OnNotification?.Invoke(this, new NotificationEventArgs(ScreenType.Chat, null, result, Lang.Screens.TChat.NewChatMessage, string.Empty));
+						OnNotification?.Invoke(this, new NotificationEventArgs(ScreenType.Chat, null, subModule.HasValue ? result : null, Lang.Screens.TChat.NewChatMessage, string.Empty));
 					});
 					break;
 

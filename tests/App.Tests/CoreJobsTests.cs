@@ -338,7 +338,7 @@ namespace App.Tests
             Assert.Equal(2, orders.Count);
         }
 
-        /// <summary>A chat notification that names no request is raised all the same.</summary>
+        /// <summary>A chat notification that names no request is raised all the same, with no chat to open.</summary>
         [Fact]
         public void ChatNotificationWithoutItsRequest()
         {
@@ -356,6 +356,7 @@ namespace App.Tests
             }
 
             Assert.Equal(ScreenType.Chat, raised.ForScreen);
+            Assert.Null(raised.Model);
         }
 
         /// <summary>Urls ending in the same file name keep apart; a failed download is dropped.</summary>
