@@ -76,27 +76,27 @@ namespace Core.Services
             // Null when the content has no "events" client module; the chats then have no event.
             IList<Event> cacheContent = AppConfig.Content.ClientModules.FirstOrDefault(e => e.Type == "events")?.FieldsContent.GetCurrentLanguage().Events;
 
-            foreach (Request rReq in cache)
+            foreach (Request request in cache)
             {
                 // Any status other than "rr_closed" counts as active, and a missing content id
                 // becomes -1.
                 ChatModel chat = new ChatModel
                 {
-                    RequestId = rReq.Id,
-                    Date = rReq.Date?.ToDateModel(),
-                    Lang = rReq.Lang,
-                    Details = rReq.Title,
-                    Active = (rReq.Status == "rr_closed") ? false : true,
-                    ContentId = rReq.ContentId ?? -1,
-                    CategoryId = rReq.CategoryId.ToString()
+                    RequestId = request.Id,
+                    Date = request.Date?.ToDateModel(),
+                    Lang = request.Lang,
+                    Details = request.Title,
+                    Active = (request.Status == "rr_closed") ? false : true,
+                    ContentId = request.ContentId ?? -1,
+                    CategoryId = request.CategoryId.ToString()
                 };
 
                 // Title and picture come from the linked event only when one matches; otherwise
                 // Title stays unset and only Details carries the request title.
-                if (cacheContent != null && cacheContent.FirstOrDefault(e => e.Id == rReq.ContentId) != null)
+                if (cacheContent != null && cacheContent.FirstOrDefault(e => e.Id == request.ContentId) != null)
                 {
-                    Event evacheContent = cacheContent.FirstOrDefault(e => e.Id == rReq.ContentId);
-                    IList<String> imagesUrlContentRead = ConvertHelper.ImagesConvert(evacheContent.Images);
+                    Event eventContent = cacheContent.FirstOrDefault(e => e.Id == request.ContentId);
+                    IList<String> imagesUrlContentRead = ConvertHelper.ImagesConvert(eventContent.Images);
                     if (imagesUrlContentRead.Count > 0)
                     {
                         // Only the first image is shown; an event with no images leaves ImgChat
@@ -104,7 +104,7 @@ namespace Core.Services
                         chat.ImgChat = imagesUrlContentRead[0];
                     }
 
-                    chat.Title = evacheContent.Title;
+                    chat.Title = eventContent.Title;
                 }
 
                 chats.Add(chat);
@@ -135,34 +135,34 @@ namespace Core.Services
                 return;
             }
 
-            Request rReq = null;
+            Request request = null;
 
             if (contentId != -1)
             {
-                rReq = cache.FirstOrDefault(x => x.ContentId == contentId && x.Status == "rr_open");
+                request = cache.FirstOrDefault(x => x.ContentId == contentId && x.Status == "rr_open");
             }
             else
             {
-                rReq = cache.FirstOrDefault(x => x.Id == requestId);
+                request = cache.FirstOrDefault(x => x.Id == requestId);
             }
 
             // No match still returns a fresh ChatModel with a null error, so callers must inspect
             // RequestId rather than expect null.
-            if (rReq == null)
+            if (request == null)
             {
                 callback?.Invoke(chat, null);
                 return;
             }
 
-            chat.RequestId = rReq.Id;
-            chat.Date = rReq.Date?.ToDateModel();
-            chat.Lang = rReq.Lang;
-            chat.Title = rReq.Title;
+            chat.RequestId = request.Id;
+            chat.Date = request.Date?.ToDateModel();
+            chat.Lang = request.Lang;
+            chat.Title = request.Title;
             // Unlike the list above, only "rr_open" counts as active here, so other statuses read
             // as inactive.
-            chat.Active = (rReq.Status == "rr_open");
-            chat.ContentId = rReq.ContentId ?? -1;
-            chat.CategoryId = rReq.CategoryId.ToString();
+            chat.Active = (request.Status == "rr_open");
+            chat.ContentId = request.ContentId ?? -1;
+            chat.CategoryId = request.CategoryId.ToString();
 
             callback?.Invoke(chat, null);
         }
