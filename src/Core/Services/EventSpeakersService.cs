@@ -84,33 +84,33 @@ namespace Core.Services
 			var modelCategories = GetEventCategories();
 			var modelTypes = GetEventTypes();
 			var modelPartners = GetEventPartners();
-			var newsItem = AppConfig.Content.ClientModules.FirstOrDefault(e => e.Type == "events").FieldsContent
+			var eventItem = AppConfig.Content.ClientModules.FirstOrDefault(e => e.Type == "events").FieldsContent
 				.GetCurrentLanguage().Events.FirstOrDefault(e => e.Id == eventId);
 			// Returns null when no event with this id exists in the current language.
-			if (newsItem == null)
+			if (eventItem == null)
 				return null;
 			var eventModel = new EventModel();
 
-			eventModel.Id = newsItem.Id;
-			eventModel.Title = newsItem.Title;
-			eventModel.BodyTitle = newsItem.BodyTitle;
-			eventModel.UrlLink = newsItem.Url.Link;
-			eventModel.UrlMask = newsItem.Url.Mask;
-			eventModel.BodyText = newsItem.BodyText;
-			eventModel.SubscribeUrl = newsItem.RegistrationUrl;
-			eventModel.NrCredits = newsItem.Credits.HasValue ? newsItem.Credits.Value : 0;
-			eventModel.Description = newsItem.Description;
-			eventModel.Note = newsItem.Note;
+			eventModel.Id = eventItem.Id;
+			eventModel.Title = eventItem.Title;
+			eventModel.BodyTitle = eventItem.BodyTitle;
+			eventModel.UrlLink = eventItem.Url.Link;
+			eventModel.UrlMask = eventItem.Url.Mask;
+			eventModel.BodyText = eventItem.BodyText;
+			eventModel.SubscribeUrl = eventItem.RegistrationUrl;
+			eventModel.NrCredits = eventItem.Credits.HasValue ? eventItem.Credits.Value : 0;
+			eventModel.Description = eventItem.Description;
+			eventModel.Note = eventItem.Note;
 
-			eventModel.EventType = newsItem.EventType.HasValue ? modelTypes.Find(x => x.Id == (int)newsItem.EventType) : null;
-			eventModel.EventCategory = newsItem.EventCategory.HasValue ? modelCategories.Find(x => x.Id == (int)newsItem.EventCategory) : null;
-			eventModel.EventPartener = newsItem.EventPartner.HasValue ? modelPartners.Find(x => x.Id == (int)newsItem.EventPartner) : null;
+			eventModel.EventType = eventItem.EventType.HasValue ? modelTypes.Find(x => x.Id == (int)eventItem.EventType) : null;
+			eventModel.EventCategory = eventItem.EventCategory.HasValue ? modelCategories.Find(x => x.Id == (int)eventItem.EventCategory) : null;
+			eventModel.EventPartener = eventItem.EventPartner.HasValue ? modelPartners.Find(x => x.Id == (int)eventItem.EventPartner) : null;
 
 
 
 			// The nullable survey id goes through its string form, so an absent survey gives an
 			// empty string and skips the lookup.
-			string surveyId = newsItem.EventSurvey.HasValue ? newsItem.EventSurvey.ToString() : string.Empty;
+			string surveyId = eventItem.EventSurvey.HasValue ? eventItem.EventSurvey.ToString() : string.Empty;
 			if (!string.IsNullOrEmpty(surveyId))
 			{
 				eventModel.EventSurvey = _surveyService.GetSurveyById(int.Parse(surveyId));
@@ -123,9 +123,9 @@ namespace Core.Services
 				}
 
 			}
-			if (newsItem.Speeches.Count > 0)
+			if (eventItem.Speeches.Count > 0)
 			{
-				foreach (var itemListSpeeches in newsItem.Speeches)
+				foreach (var itemListSpeeches in eventItem.Speeches)
 				{
 					// Speech ids are stored as strings. GetEventSpeakers resolves the same ids
 					// back to speeches and speakers.
@@ -133,16 +133,16 @@ namespace Core.Services
 				}
 			}
 
-			eventModel.Location = newsItem.Location;
-			eventModel.Street = newsItem.Street;
-			eventModel.Cap = newsItem.Cap;
-			eventModel.City = newsItem.City;
-			eventModel.Province = newsItem.Province;
-			eventModel.Number = newsItem.Number;
-			eventModel.StartDate = newsItem.EventStart?.ToDateModel();
-			eventModel.EndDate = newsItem.EventEnd?.ToDateModel();
+			eventModel.Location = eventItem.Location;
+			eventModel.Street = eventItem.Street;
+			eventModel.Cap = eventItem.Cap;
+			eventModel.City = eventItem.City;
+			eventModel.Province = eventItem.Province;
+			eventModel.Number = eventItem.Number;
+			eventModel.StartDate = eventItem.EventStart?.ToDateModel();
+			eventModel.EndDate = eventItem.EventEnd?.ToDateModel();
 
-			var images = ConvertHelper.ImagesConvert(newsItem.Images);
+			var images = ConvertHelper.ImagesConvert(eventItem.Images);
 			foreach (var image in images)
 			{
 				eventModel.ImageList.Add(image);
