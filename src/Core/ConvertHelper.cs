@@ -45,8 +45,7 @@ namespace Core
             {
                 return null;
             }
-            NetError netError = new NetError(err.Exception, err.HaveInternet);
-            return netError; 
+            return new NetError(err.Exception, err.HaveInternet);
         }
 
         /// <summary>
