@@ -27,7 +27,7 @@ namespace Core.Services
 
                 var homeModel = new HomeViewModel();
 
-                ClientModule homeClientModule = AppConfig.Content.ClientModules.FirstOrDefault(e => e.Id == 1098);
+                ClientModule homeClientModule = AppConfig.Content.ClientModules.FirstOrDefault(e => e.Id == (int)ScreenType.Home);
                 Language curLanguage = homeClientModule.FieldsContent.GetCurrentLanguage();
 
                 homeModel.Title = curLanguage.CenterTextFirst;

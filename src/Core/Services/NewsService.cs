@@ -26,7 +26,7 @@ namespace Core.Services
 				// The list is loaded on first access and kept until Reset clears it.
 				if (_news == null)
 				{
-					_news = GetList(1100);
+					_news = GetList((int)ScreenType.News);
 				}
 				return _news;
 			}
