@@ -92,12 +92,12 @@ namespace Core.Services
 		{
 			// 1100 news
 			// 1109 download
-			var tecNews = new List<News>();
+			var emptyNews = new List<News>();
 			var moduleNews = AppConfig.Content.ClientModules.FirstOrDefault(e => e.Id == id);
 
 			// A missing module or missing language content yields an empty list, so callers never
 			// get null.
-			return moduleNews?.FieldsContent.GetCurrentLanguage()?.News ?? tecNews;
+			return moduleNews?.FieldsContent.GetCurrentLanguage()?.News ?? emptyNews;
 		}
 
 		private IList<NewsModel> Convert(IList<News> list)
