@@ -105,13 +105,13 @@ namespace Droid
 			}
 			// Parsed outside the try, so a malformed colour throws here rather than being
 			// swallowed below.
-			Color disabledColor2 = Color.ParseColor (item.EventCategory.Color);
+			Color categoryColor = Color.ParseColor (item.EventCategory.Color);
 			try 
 			{
 				if (!item.EventCategory.Color.Contains ("#")) {
 					item.EventCategory.Color = "#" + item.EventCategory.Color;
 				}
-				holder.LyColor.SetBackgroundColor (disabledColor2);
+				holder.LyColor.SetBackgroundColor (categoryColor);
 			}
 			catch 
 			{
