@@ -238,7 +238,7 @@ namespace Droid
 			View view = LayoutInflater.Inflate(Resource.Layout.DropDown, null);
 
 			TextView            txtTitle    = view.FindViewById<TextView>(Resource.Id.txtTitle);
-			ListView            ui          = view.FindViewById<ListView>(Resource.Id.listView);
+			ListView            listView    = view.FindViewById<ListView>(Resource.Id.listView);
 			Button              butLeft     = view.FindViewById<Button>(Resource.Id.butLeft);
 			Button              butRight    = view.FindViewById<Button>(Resource.Id.butRigth);
 
@@ -250,19 +250,19 @@ namespace Droid
 			var categories = ChatManager.RequestCategorys.Select(e => e.Description).ToList();
 			var cAdapter = new DropDownAdapter(categories);
 
-			ui.Adapter = cAdapter;
+			listView.Adapter = cAdapter;
 
 			int heightRows          = (int)this.Resources.GetDimension(Resource.Dimension.dropdown_canre_height);
 			// The list grows with the categories up to six rows, then scrolls; each row is one
 			// dimension plus 1 px.
-			ui.LayoutParameters.Height = (heightRows + 1) * (categories.Count < HEIGHT_ROWS ? categories.Count : HEIGHT_ROWS);
+			listView.LayoutParameters.Height = (heightRows + 1) * (categories.Count < HEIGHT_ROWS ? categories.Count : HEIGHT_ROWS);
 
 			int selected = -1;
 			butLeft.Enabled = false;
 			// OK stays disabled until a category is chosen.
-			cAdapter.OnClick += (str) =>
+			cAdapter.OnClick += (position) =>
 			{
-				selected = str;
+				selected = position;
 				butLeft.Enabled = true;
 			};
 
@@ -271,9 +271,9 @@ namespace Droid
 				if (selected == -1)
 				return;
 
-				var categId = cAdapter.GetItemAt(selected);
+				var category = cAdapter.GetItemAt(selected);
 
-				if (string.IsNullOrEmpty(categId))
+				if (string.IsNullOrEmpty(category))
 				{
 					
 					Toast.MakeText(this, Core.Lang.Screens.TGeneral.Error, ToastLength.Long).Show();
@@ -284,7 +284,7 @@ namespace Droid
 				alertDialog.Dismiss();
 				// Maps the chosen description back to its category id; descriptions need to be
 				// unique for this lookup.
-				result.CategoryId = ChatManager.RequestCategorys.SingleOrDefault(e => e.Description == categId).Id.ToString();
+				result.CategoryId = ChatManager.RequestCategorys.SingleOrDefault(e => e.Description == category).Id.ToString();
 				result.ContentId = item.Id;
 				GoToChat(result);
 			});
