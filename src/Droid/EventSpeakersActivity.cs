@@ -30,7 +30,7 @@ namespace Droid
             MainApp.Instance.EventAndSpeakersService.GetEventSpeakers(Intent.GetIntExtra("idEvent", -1), OnCallBack);
         }
 
-        void OnCallBack(EventSpeakerModel[] eventList, Core.Net.NetError error)
+        void OnCallBack(EventSpeakerModel[] speakers, Core.Net.NetError error)
         {
             // The loader is hidden before the error check so it closes on failure too.
             this.HideLoadingView();
@@ -38,7 +38,7 @@ namespace Droid
             if (this.HasNetError(error))
                 return;
 
-            listView.Adapter = new EventSpeakersAdapter(new List<EventSpeakerModel>(eventList), this);
+            listView.Adapter = new EventSpeakersAdapter(new List<EventSpeakerModel>(speakers), this);
         }
 
         protected override void OnResume()
