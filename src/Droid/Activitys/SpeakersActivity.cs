@@ -165,13 +165,13 @@ namespace Droid.Activitys
 		/// Maps each upper-cased first letter to its first row, e.g. names "anna, Bob, bert" give
 		/// A→0, B→1.
 		/// </summary>
-		private void GetIndexList(List<SpeakerModel> listString)
+		private void GetIndexList(List<SpeakerModel> speakers)
 		{
 			mapIndex = new Dictionary<String, int>();
-			for (int i = 0; i < listString.Count; i++)
+			for (int i = 0; i < speakers.Count; i++)
 			{
-				String speaker = listString[i].Name.TrimStart();
-				String ch = speaker.FirstOrDefault().ToString();
+				String name = speakers[i].Name.TrimStart();
+				String ch = name.FirstOrDefault().ToString();
 
 				// Only the first row per letter is kept, so a tap lands on the start of that
 				// letter's run.
