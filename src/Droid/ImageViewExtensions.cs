@@ -200,7 +200,7 @@ namespace Droid
 
                 // The square side is 10 px smaller than the shorter edge, trimming a 5 px border;
                 // e.g. 200x300 gives a 190 px square at (5, 55). It is at least 1 px.
-                var size = Math.Max((int)Math.Min(width, height) - 10, 1);
+                var size = Math.Max(Math.Min(width, height) - 10, 1);
                 var x = (width - size) / 2;
                 var y = (height - size) / 2;
 
