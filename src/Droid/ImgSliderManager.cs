@@ -119,8 +119,7 @@ namespace Droid
 				{
 					// State is set by fields rather than arguments, so a fragment the system
 					// recreates through the empty constructor has no adapter or page.
-					var frag = new ImgSliderFragmentManager { _page = page, _adapter = adapter };
-					return frag;
+					return new ImgSliderFragmentManager { _page = page, _adapter = adapter };
 				}
 
 				public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -104,8 +104,7 @@ namespace Droid {
             this.listNotificationModel = new List<NotificationModel> (result);
 
             // Example: five notifications with two marked read set the badge to 3.
-            int Count = listNotificationModel.Where (x => x.Read == false).Count ();
-            Badge.Count = Count;
+            Badge.Count = listNotificationModel.Where (x => x.Read == false).Count ();
 
             listNews.Adapter = new Droid.Adapter.NotificationAdapter(this, listNotificationModel);
         }

@@ -238,8 +238,7 @@ namespace Droid
 
 				public static QuestionSliderFragmentManager NewInstance(int page, Context _context, QuestionSliderAdapter adapter)
 				{
-					var frag = new QuestionSliderFragmentManager { _page = page, _adapter = adapter };
-					return frag;
+					return new QuestionSliderFragmentManager { _page = page, _adapter = adapter };
 				}
 
 
@@ -442,8 +441,7 @@ namespace Droid
 
 			public override Android.Support.V4.App.Fragment GetItem (int position)
 			{
-				var frag = QuestionSliderFragmentManager.NewInstance (position, context, this);
-				return frag;
+				return QuestionSliderFragmentManager.NewInstance (position, context, this);
 			}
 		}
 	}
