@@ -40,8 +40,7 @@ namespace Droid
 		/// <summary>
 		/// The menu: for each entry its view, the screen it opens, the "type" extra (NewsActivity's
 		/// news, downloads or notifications, else null) and its text. Only the entries listed here
-		/// show; a screen joins the menu with one line, e.g.
-		/// { MenuEnum.News, new MenuEntry(Resource.Id.menuNews, typeof(NewsActivity), NewsActivity.Type.NEWS, () => TNews.Title) },
+		/// show.
 		/// </summary>
 		static readonly Dictionary<MenuEnum, MenuEntry> Menu = new Dictionary<MenuEnum, MenuEntry>
 		{
