@@ -31,9 +31,8 @@ namespace TalraFen.Api.WebService
         /// </param>
         public FacadeApi(ClientConfig configuration)
         {
-            // The cast has no effect because the parameter is already a ClientConfig. A null
-            // configuration is accepted here and fails only when a request is built.
-            this.Configuration = configuration as ClientConfig;
+            // A null configuration is accepted here and fails only when a request is built.
+            this.Configuration = configuration;
             // The collection starts empty and is cleared after every request, so headers never
             // carry over between calls.
             this.HeadersCollection = new Dictionary<string, string>();
