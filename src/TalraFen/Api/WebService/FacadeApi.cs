@@ -70,9 +70,7 @@ namespace TalraFen.Api.WebService
                 // collection when the request is built.
                 this.RequestUrl = string.Format("api/content-loader/auth-agent/{0}", userId);
 
-                var returnedContent = this.Proxy(Helper.RequestType.Get);
-
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Get);
             }
             catch (Exception exError)
             {
@@ -99,8 +97,7 @@ namespace TalraFen.Api.WebService
                 // The URL is built as, for example, "api/custom-labels/7". That value persists on
                 // the instance until the next call.
                 this.RequestUrl = string.Format("api/custom-labels/{0}", clientId);
-                var returnedContent = this.Proxy(Helper.RequestType.Get);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Get);
             }
             catch (Exception exError)
             {
@@ -126,8 +123,7 @@ namespace TalraFen.Api.WebService
             {
                 // The route is the client resource itself, without any sub-path.
                 this.RequestUrl = string.Format("api/client/{0}", clientId);
-                var returnedContent = this.Proxy(Helper.RequestType.Get);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Get);
             }
             catch (Exception exError)
             {
@@ -154,8 +150,7 @@ namespace TalraFen.Api.WebService
             {
                 // With clientId "7", the URL is "api/client/7/modules".
                 this.RequestUrl = string.Format("api/client/{0}/modules", clientId);
-                var returnedContent = this.Proxy(Helper.RequestType.Get);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Get);
             }
             catch (Exception exError)
             {
@@ -171,8 +166,7 @@ namespace TalraFen.Api.WebService
         {
             // userId is an int, so string concatenation formats it in culture-invariant digits.
             RequestUrl = string.Format("api/client/{0}/modules", clientId) + "/" + userId;
-            JObject returnedContent = this.Proxy(RequestType.Get);
-            return returnedContent;
+            return this.Proxy(RequestType.Get);
 
         }
 
@@ -197,8 +191,7 @@ namespace TalraFen.Api.WebService
                 this.RequestUrl = 
                     string.Format("api/request-report/request-categories/{0}", 
                     requestReportModuleId);
-                var returnedContent = this.Proxy(Helper.RequestType.Get);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Get);
             }
             catch (Exception exError)
             {
@@ -228,8 +221,7 @@ namespace TalraFen.Api.WebService
                 // Formatting with string.Empty leaves a trailing slash:
                 // "api/order-catalog/order/".
                 this.RequestUrl = string.Format("api/order-catalog/order/{0}", string.Empty);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -260,8 +252,7 @@ namespace TalraFen.Api.WebService
                 // With orderId "42", the URL is "api/order-catalog/order/42". An empty orderId
                 // gives the same URL as createOrder.
                 this.RequestUrl = string.Format("api/order-catalog/order/{0}", orderId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -284,8 +275,7 @@ namespace TalraFen.Api.WebService
             {
                 // This route is fixed and takes no parameters.
                 this.RequestUrl = "api/content-loader/available-modules";
-                var returnedContent = this.Proxy(Helper.RequestType.Get);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Get);
             }
             catch (Exception exError)
             {
@@ -312,8 +302,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // With userId "5", the URL is "api/content-loader/content/save/5".
                 this.RequestUrl = string.Format("api/content-loader/content/save/{0}", userId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -346,8 +335,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // With eventId "3" and userId "5", the URL is "api/event-confirm/3/5".
                 this.RequestUrl = string.Format("api/event-confirm/{0}/{1}", eventId, userId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -376,8 +364,7 @@ namespace TalraFen.Api.WebService
             {
                 // This is a GET, so any JsonData left from an earlier POST is ignored.
                 this.RequestUrl = string.Format("api/user/{0}", userId);
-                var returnedContent = this.Proxy(Helper.RequestType.Get);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Get);
             }
             catch (Exception exError)
             {
@@ -408,8 +395,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // The route has no id; the user data travels only in the body.
                 this.RequestUrl = "api/user";
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -440,8 +426,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // Same path as getUser. The POST method is what makes this an update.
                 this.RequestUrl = string.Format("api/user/{0}", userId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -471,8 +456,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // With userId "5", the URL is "api/request-report/new/5".
                 this.RequestUrl = string.Format("api/request-report/new/{0}", userId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -505,8 +489,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // A listing done by POST so the filter JSON can travel in the body.
                 this.RequestUrl = string.Format("api/request-report/all/{0}", moduleId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -539,8 +522,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // The path segment is the report item id, not a module id.
                 this.RequestUrl = string.Format("api/request-report/request-get-answers/{0}", requestReportItemId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -573,8 +555,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // The path carries the user id; the answer data travels in the body.
                 this.RequestUrl = string.Format("api/request-report/answer/{0}", userId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -608,8 +589,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // Deletion is sent as a POST to a "delete" route.
                 this.RequestUrl = string.Format("api/request-report/delete/{0}", userId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -644,8 +624,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // The status change travels in the body.
                 this.RequestUrl = string.Format("api/request-report/update-status/{0}", userId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -671,8 +650,7 @@ namespace TalraFen.Api.WebService
             {
                 // This is a GET; the module id is the only input.
                 this.RequestUrl = string.Format("api/request-report/hide-request/{0}", moduleId);
-                var returnedContent = this.Proxy(Helper.RequestType.Get);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Get);
             }
             catch (Exception exError)
             {
@@ -706,8 +684,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // With notificationId "9", the URL is "api/notification/edit/9".
                 this.RequestUrl = string.Format("api/notification/edit/{0}", notificationId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -741,8 +718,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // With clientId "7", the URL is "api/get-updates/7".
                 this.RequestUrl = string.Format("api/get-updates/{0}", clientId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -775,8 +751,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // Locations are posted to the "geo-marketing" route for each client.
                 this.RequestUrl = string.Format("api/geo-marketing/{0}", clientId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -792,8 +767,7 @@ namespace TalraFen.Api.WebService
                 // The paging data, if any, must be in jsonContent. No limit from ClientConfig is
                 // added here.
                 this.RequestUrl = string.Format("api/item-posts/all/{0}", clientId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -808,8 +782,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // This route has no "item-posts" prefix, unlike the listing route.
                 this.RequestUrl = string.Format("api/add-post/{0}", userId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -839,8 +812,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // With clientId "7", the URL is "api/add-simple-order/7".
                 this.RequestUrl = string.Format("api/add-simple-order/{0}", clientId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -869,8 +841,7 @@ namespace TalraFen.Api.WebService
             {
                 // This is a GET with the client id as the only segment.
                 this.RequestUrl = string.Format("api/get-like-post-numbers/{0}", clientId);
-                var returnedContent = this.Proxy(Helper.RequestType.Get);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Get);
             }
             catch (Exception exError)
             {
@@ -899,8 +870,7 @@ namespace TalraFen.Api.WebService
                 this.JsonData = jsonContent;
                 // One route both marks and unmarks a like; the body decides which.
                 this.RequestUrl = string.Format("api/like-item/{0}", userId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
@@ -930,8 +900,7 @@ namespace TalraFen.Api.WebService
             {
                 // The order of the two segments is user first, then module.
                 this.RequestUrl = string.Format("api/get-liked-items/{0}/{1}", userId, moduleId);
-                var returnedContent = this.Proxy(Helper.RequestType.Get);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Get);
             }
             catch (Exception exError)
             {
@@ -948,8 +917,7 @@ namespace TalraFen.Api.WebService
                 // of the order of the Api wrapper's first two parameters only in name; the values
                 // are passed straight through.
                 this.RequestUrl = string.Format("api/add-simple-product/{0}/{1}", moduleId, clientId);
-                var returnedContent = this.Proxy(Helper.RequestType.Post);
-                return returnedContent;
+                return this.Proxy(Helper.RequestType.Post);
             }
             catch (Exception exError)
             {
