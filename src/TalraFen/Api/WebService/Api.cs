@@ -65,9 +65,7 @@ namespace TalraFen.Api.WebService
             // header, not in the URL.
             try
             {
-                var responseData =
-                 this.facadeApi.getContentLoaderAgentAuth(pin, userId);
-                return responseData;
+                return this.facadeApi.getContentLoaderAgentAuth(pin, userId);
             }
             catch (Exception exError)
             {
@@ -94,9 +92,7 @@ namespace TalraFen.Api.WebService
             // The result is null when the server answers with a success status other than 200.
             try
             {
-                var responseData =
-                 this.facadeApi.getCustomLabels(clientId);
-                return responseData;
+                return this.facadeApi.getCustomLabels(clientId);
             }
             catch (Exception exError)
             {
@@ -122,9 +118,7 @@ namespace TalraFen.Api.WebService
             try
             {
 
-                var responseData =
-                 this.facadeApi.getClientSettings(clientId);
-                return responseData;
+                return this.facadeApi.getClientSettings(clientId);
             }
             catch (Exception exError)
             {
@@ -149,9 +143,7 @@ namespace TalraFen.Api.WebService
             // Same route as the overload below, but without the user segment.
             try
             {
-                var responseData =
-                 this.facadeApi.getClientModules(clientId);
-                return responseData;
+                return this.facadeApi.getClientModules(clientId);
             }
             catch (Exception exError)
             {
@@ -165,8 +157,7 @@ namespace TalraFen.Api.WebService
         /// </summary>
         public JObject GetClientModules(string clientId, int userId)
         {
-            JObject responseData = this.facadeApi.getClientModules(clientId, userId);
-            return responseData;
+            return this.facadeApi.getClientModules(clientId, userId);
         }
 
 
@@ -188,9 +179,7 @@ namespace TalraFen.Api.WebService
             // or '?'.
             try
             {
-                var responseData =
-                 this.facadeApi.getRequestAndReportCategories(requestReportModuleId);
-                return responseData;
+                return this.facadeApi.getRequestAndReportCategories(requestReportModuleId);
             }
             catch (Exception exError)
             {
@@ -216,9 +205,7 @@ namespace TalraFen.Api.WebService
             // carrying the order id.
             try
             {
-                var responseData =
-                 this.facadeApi.createOrder(jsonContent);
-                return responseData;
+                return this.facadeApi.createOrder(jsonContent);
             }
             catch (Exception exError)
             {
@@ -247,9 +234,7 @@ namespace TalraFen.Api.WebService
             // Uses the same POST route as createOrder, with orderId filling the last segment.
             try
             {
-                var responseData =
-                 this.facadeApi.updateOrder(orderId, jsonContent);
-                return responseData;
+                return this.facadeApi.updateOrder(orderId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -271,9 +256,7 @@ namespace TalraFen.Api.WebService
             // This request takes no parameters; the route is fixed.
             try
             {
-                var responseData =
-                 this.facadeApi.getContentLoaderAvailableModules();
-                return responseData;
+                return this.facadeApi.getContentLoaderAvailableModules();
             }
             catch (Exception exError)
             {
@@ -298,9 +281,7 @@ namespace TalraFen.Api.WebService
             // The JSON content is sent as the POST body, and userId becomes the last path segment.
             try
             {
-                var responseData =
-                 this.facadeApi.contentLoaderUpload(userId, jsonContent);
-                return responseData;
+                return this.facadeApi.contentLoaderUpload(userId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -331,9 +312,7 @@ namespace TalraFen.Api.WebService
             // Both ids become path segments, in the order event then user.
             try
             {
-                var responseData =
-                 this.facadeApi.confirmEvent(eventId, userId, jsonContent);
-                return responseData;
+                return this.facadeApi.confirmEvent(eventId, userId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -363,9 +342,7 @@ namespace TalraFen.Api.WebService
             // both methods are marked Obsolete.
             try
             {
-                var responseData =
-                 this.facadeApi.getUser(userId);
-                return responseData;
+                return this.facadeApi.getUser(userId);
             }
             catch (Exception exError)
             {
@@ -394,9 +371,7 @@ namespace TalraFen.Api.WebService
             // Posts to the fixed "api/user" route, with no id in the path.
             try
             {
-                var responseData =
-                 this.facadeApi.createUser(jsonContent);
-                return responseData;
+                return this.facadeApi.createUser(jsonContent);
             }
             catch (Exception exError)
             {
@@ -425,9 +400,7 @@ namespace TalraFen.Api.WebService
             // Posts to the same route as getUser, distinguished only by the HTTP method.
             try
             {
-                var responseData =
-                 this.facadeApi.updateUser(userId, jsonContent);
-                return responseData;
+                return this.facadeApi.updateUser(userId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -455,9 +428,7 @@ namespace TalraFen.Api.WebService
             // The report body is sent as JSON, and userId becomes the path segment.
             try
             {
-                var responseData =
-                 this.facadeApi.newRequestReport(userId, jsonContent);
-                return responseData;
+                return this.facadeApi.newRequestReport(userId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -488,9 +459,7 @@ namespace TalraFen.Api.WebService
             // A listing call that uses POST so that the JSON filter can travel in the body.
             try
             {
-                var responseData =
-                 this.facadeApi.getRequestsReports(moduleId, jsonContent);
-                return responseData;
+                return this.facadeApi.getRequestsReports(moduleId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -521,9 +490,7 @@ namespace TalraFen.Api.WebService
             // The listing of answers is also done by POST, for the same reason.
             try
             {
-                var responseData =
-                 this.facadeApi.getRequestsReportsAnswers(requestReportItemId, jsonContent);
-                return responseData;
+                return this.facadeApi.getRequestsReportsAnswers(requestReportItemId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -554,9 +521,7 @@ namespace TalraFen.Api.WebService
             // Posts the answer, with userId as the path segment.
             try
             {
-                var responseData =
-                 this.facadeApi.sendRequestReportAnswer(userId, jsonContent);
-                return responseData;
+                return this.facadeApi.sendRequestReportAnswer(userId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -588,9 +553,7 @@ namespace TalraFen.Api.WebService
             // Deletion also goes through POST, to a "delete" route.
             try
             {
-                var responseData =
-                 this.facadeApi.deleteRequestReportAnswer(userId, jsonContent);
-                return responseData;
+                return this.facadeApi.deleteRequestReportAnswer(userId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -622,9 +585,7 @@ namespace TalraFen.Api.WebService
             // Posts to the "update-status" route.
             try
             {
-                var responseData =
-                 this.facadeApi.updateRequestReportAnswer(userId, jsonContent);
-                return responseData;
+                return this.facadeApi.updateRequestReportAnswer(userId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -650,9 +611,7 @@ namespace TalraFen.Api.WebService
             // This is a GET with no body.
             try
             {
-                var responseData =
-                 this.facadeApi.hideRequestReport(moduleId);
-                return responseData;
+                return this.facadeApi.hideRequestReport(moduleId);
             }
             catch (Exception exError)
             {
@@ -684,9 +643,7 @@ namespace TalraFen.Api.WebService
             // notificationId becomes the path segment, and the new state travels in the body.
             try
             {
-                var responseData =
-                 this.facadeApi.updateNotification(notificationId, jsonContent);
-                return responseData;
+                return this.facadeApi.updateNotification(notificationId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -717,9 +674,7 @@ namespace TalraFen.Api.WebService
             // The facade method behind this wrapper is marked Obsolete.
             try
             {
-                var responseData =
-                 this.facadeApi.getUpdates(clientId, jsonContent);
-                return responseData;
+                return this.facadeApi.getUpdates(clientId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -750,9 +705,7 @@ namespace TalraFen.Api.WebService
             // A location update is posted to the client's route.
             try
             {
-                var responseData =
-                 this.facadeApi.sendUserLocation(clientId, jsonContent);
-                return responseData;
+                return this.facadeApi.sendUserLocation(clientId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -768,9 +721,7 @@ namespace TalraFen.Api.WebService
         {
             try
             {
-                var responseData =
-                 this.facadeApi.getItemPosts(clientId, jsonContent);
-                return responseData;
+                return this.facadeApi.getItemPosts(clientId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -785,9 +736,7 @@ namespace TalraFen.Api.WebService
         {
             try
             {
-                var responseData =
-                 this.facadeApi.addItemPost(userId, jsonContent);
-                return responseData;
+                return this.facadeApi.addItemPost(userId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -815,9 +764,7 @@ namespace TalraFen.Api.WebService
             // Posts the cart contents for the client.
             try
             {
-                var responseData =
-                 this.facadeApi.addSimpleOrder(clientId, jsonContent);
-                return responseData;
+                return this.facadeApi.addSimpleOrder(clientId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -844,9 +791,7 @@ namespace TalraFen.Api.WebService
             // This is a GET with no body.
             try
             {
-                var responseData =
-                 this.facadeApi.getTotalLikesPostsNumber(clientId);
-                return responseData;
+                return this.facadeApi.getTotalLikesPostsNumber(clientId);
             }
             catch (Exception exError)
             {
@@ -873,9 +818,7 @@ namespace TalraFen.Api.WebService
             // The same call both marks and unmarks a like; the body decides which.
             try
             {
-                var responseData =
-                 this.facadeApi.likeUnlikeItem(userId, jsonContent);
-                return responseData;
+                return this.facadeApi.likeUnlikeItem(userId, jsonContent);
             }
             catch (Exception exError)
             {
@@ -904,9 +847,7 @@ namespace TalraFen.Api.WebService
             // The path takes the user first and then the module.
             try
             {
-                var responseData =
-                 this.facadeApi.getLikedItems(userId, moduleId);
-                return responseData;
+                return this.facadeApi.getLikedItems(userId, moduleId);
             }
             catch (Exception exError)
             {
@@ -921,9 +862,7 @@ namespace TalraFen.Api.WebService
         {
             try
             {
-                var responseData =
-                 this.facadeApi.addProduct(moduleId, clientId, json);
-                return responseData;
+                return this.facadeApi.addProduct(moduleId, clientId, json);
             }
             catch (Exception exError)
             {
