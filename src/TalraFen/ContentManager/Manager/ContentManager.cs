@@ -3862,7 +3862,7 @@ namespace TalraFen.ContentManager.Manager
                 JObject jObject = WebService.getTotalLikesPostsNumber(apiConfig.ClientId);
                 if (jObject != null)
                 {
-                    bool success = ((JToken)jObject).Value<bool>("success");
+                    bool success = jObject.Value<bool>("success");
                     if (success)
                     {
                         JToken data = jObject["data"];
@@ -3903,7 +3903,7 @@ namespace TalraFen.ContentManager.Manager
                 JObject jObject = WebService.likeUnlikeItem(this.ContentValues.UserId, jsonData);
                 if (jObject != null)
                 {
-                    return ((JToken)jObject).Value<bool>("success");
+                    return jObject.Value<bool>("success");
                 }
             }
             catch (Exception ex)
@@ -3927,7 +3927,7 @@ namespace TalraFen.ContentManager.Manager
                 JObject jObject = WebService.getLikedItems(this.ContentValues.UserId, moduleId);
                 if (jObject != null)
                 {
-                    bool success = ((JToken)jObject).Value<bool>("success");
+                    bool success = jObject.Value<bool>("success");
                     if (success)
                     {
                         JToken data = jObject["data"];
@@ -3998,9 +3998,9 @@ namespace TalraFen.ContentManager.Manager
                 jsonData = jsonData + imgsData + "}}";
 
                 JObject jObject = WebService.newRequestReport(this.ContentValues.UserId, jsonData);
-                if (jObject != null && ((JToken)jObject).Value<bool>("success"))
+                if (jObject != null && jObject.Value<bool>("success"))
                 {
-                    return ((JToken)jObject).Value<int>("request_report_id");
+                    return jObject.Value<int>("request_report_id");
                 }
 
                 return -1;
@@ -4124,7 +4124,7 @@ namespace TalraFen.ContentManager.Manager
                 json = json.Replace("\"\"", "null");
 
                 JObject jObject = WebService.addProduct(moduleId, apiConfig.ClientId, json);
-                return ((JToken)jObject).Value<bool>("success");
+                return jObject.Value<bool>("success");
             }
             catch (Exception ex)
             {
