@@ -18,8 +18,7 @@ namespace TalraFen.Api
 			using(var resStream = response.GetResponseStream())
 			{
 				var reader = new StreamReader(resStream, Encoding.UTF8);
-				var content = reader.ReadToEnd();
-				return content;
+				return reader.ReadToEnd();
 			}
 		}
 
@@ -31,8 +30,7 @@ namespace TalraFen.Api
 			using(var resStream = response.GetResponseStream())
 			{
 				var reader = new StreamReader(resStream, Encoding.UTF8);
-				var content = reader.ReadToEnd();
-				return content;
+				return reader.ReadToEnd();
 			}
 		}
 

@@ -330,7 +330,7 @@ namespace TalraFen.Api.WebService
             public static implicit operator UserModel(UserInfoOutput info) 
             {
                 var name = UserModel.GetName(info.name);
-                var model = new UserModel
+                return new UserModel
                 {
                     Id = info.id,
                     Firstname = name.Firstname,
@@ -340,8 +340,6 @@ namespace TalraFen.Api.WebService
                     Gender = (info.gender == "male" ? Gender.Male : Gender.Female),
                     RegistrationType = info.registrationType
                 };
-
-                return model;
             }
         }
 

@@ -18,8 +18,7 @@ namespace TalraFen.ContentManager.Helper
             {
                 // The personal folder is returned without a trailing separator, so callers that
                 // append a file name must add one themselves.
-                var personalFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                return personalFolder;
+                return System.Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             }
         }
 
