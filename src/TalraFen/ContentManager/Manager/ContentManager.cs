@@ -3334,7 +3334,7 @@ namespace TalraFen.ContentManager.Manager
                         TimerCallback updateTimerCallback = new TimerCallback(installUpdateReminder);
 
                         //Seconds until the update reminder is raised
-                        long nrOfSecondsUntilMailIsSend = apiConfig.InstallUpdateLaterSeconds;
+                        long nrOfSecondsUntilReminder = apiConfig.InstallUpdateLaterSeconds;
 
                         //Check the saved install later time
                         if (!ContentValues.InstallLaterTime.HasValue)
@@ -3351,16 +3351,16 @@ namespace TalraFen.ContentManager.Manager
                             //If time passed is greater then the set timer we must not have a reminder because it's too late
                             if (seconds > apiConfig.InstallUpdateLaterSeconds)
                             {
-                                nrOfSecondsUntilMailIsSend = 0;
+                                nrOfSecondsUntilReminder = 0;
                             }
                             else
                             {
                                 //this is the second of the current timer left
-                                nrOfSecondsUntilMailIsSend = apiConfig.InstallUpdateLaterSeconds - seconds;
+                                nrOfSecondsUntilReminder = apiConfig.InstallUpdateLaterSeconds - seconds;
                             }
                         }
                         //Start the timer
-                        updateContentTimer = new System.Threading.Timer(updateTimerCallback, null, 1000 * nrOfSecondsUntilMailIsSend, 100000);
+                        updateContentTimer = new System.Threading.Timer(updateTimerCallback, null, 1000 * nrOfSecondsUntilReminder, 100000);
                     }
                 }
             }
