@@ -3334,7 +3334,7 @@ namespace TalraFen.ContentManager.Manager
                         TimerCallback updateTimerCallback = new TimerCallback(installUpdateReminder);
 
                         //Seconds until the update reminder is raised
-                        long nrOfSecondsUntilMailIsSend = apiConfig.InstallUpdateLaterSeconds;
+                        long nrOfSecondsUntilReminder = apiConfig.InstallUpdateLaterSeconds;
 
                         //Check the saved install later time
                         if (!ContentValues.InstallLaterTime.HasValue)
@@ -3351,16 +3351,16 @@ namespace TalraFen.ContentManager.Manager
                             //If time passed is greater then the set timer we must not have a reminder because it's too late
                             if (seconds > apiConfig.InstallUpdateLaterSeconds)
                             {
-                                nrOfSecondsUntilMailIsSend = 0;
+                                nrOfSecondsUntilReminder = 0;
                             }
                             else
                             {
                                 //this is the second of the current timer left
-                                nrOfSecondsUntilMailIsSend = apiConfig.InstallUpdateLaterSeconds - seconds;
+                                nrOfSecondsUntilReminder = apiConfig.InstallUpdateLaterSeconds - seconds;
                             }
                         }
                         //Start the timer
-                        updateContentTimer = new System.Threading.Timer(updateTimerCallback, null, 1000 * nrOfSecondsUntilMailIsSend, 100000);
+                        updateContentTimer = new System.Threading.Timer(updateTimerCallback, null, 1000 * nrOfSecondsUntilReminder, 100000);
                     }
                 }
             }
@@ -3862,7 +3862,7 @@ namespace TalraFen.ContentManager.Manager
                 JObject jObject = WebService.getTotalLikesPostsNumber(apiConfig.ClientId);
                 if (jObject != null)
                 {
-                    bool success = ((JToken)jObject).Value<bool>("success");
+                    bool success = jObject.Value<bool>("success");
                     if (success)
                     {
                         JToken data = jObject["data"];
@@ -3903,7 +3903,7 @@ namespace TalraFen.ContentManager.Manager
                 JObject jObject = WebService.likeUnlikeItem(this.ContentValues.UserId, jsonData);
                 if (jObject != null)
                 {
-                    return ((JToken)jObject).Value<bool>("success");
+                    return jObject.Value<bool>("success");
                 }
             }
             catch (Exception ex)
@@ -3927,7 +3927,7 @@ namespace TalraFen.ContentManager.Manager
                 JObject jObject = WebService.getLikedItems(this.ContentValues.UserId, moduleId);
                 if (jObject != null)
                 {
-                    bool success = ((JToken)jObject).Value<bool>("success");
+                    bool success = jObject.Value<bool>("success");
                     if (success)
                     {
                         JToken data = jObject["data"];
@@ -3998,9 +3998,9 @@ namespace TalraFen.ContentManager.Manager
                 jsonData = jsonData + imgsData + "}}";
 
                 JObject jObject = WebService.newRequestReport(this.ContentValues.UserId, jsonData);
-                if (jObject != null && ((JToken)jObject).Value<bool>("success"))
+                if (jObject != null && jObject.Value<bool>("success"))
                 {
-                    return ((JToken)jObject).Value<int>("request_report_id");
+                    return jObject.Value<int>("request_report_id");
                 }
 
                 return -1;
@@ -4124,7 +4124,7 @@ namespace TalraFen.ContentManager.Manager
                 json = json.Replace("\"\"", "null");
 
                 JObject jObject = WebService.addProduct(moduleId, apiConfig.ClientId, json);
-                return ((JToken)jObject).Value<bool>("success");
+                return jObject.Value<bool>("success");
             }
             catch (Exception ex)
             {
